@@ -389,7 +389,7 @@ public class BossBrown : MonoBehaviour, IDamageable
     {
         // A point counts as inside when the closest point on the collider is the point itself.
         // This test uses exact Vector3 equality.
-        return c.ClosestPoint(point) == point;
+        return (Vector3)c.ClosestPoint(point) == point;
     }
 
     private void SetMaterialToDefault()
@@ -535,14 +535,14 @@ public class BossBrown : MonoBehaviour, IDamageable
         CurrentFuryStacks = Mathf.Clamp(CurrentFuryStacks + bossBrownData.furyStacksPerMissedAttack, 0f, bossBrownData.furyMaxStacks);
     }
 
-    public void ResetFury(bool shouldLaugh)
+    public void ResetFury(bool decrease)
     {
         // Resetting fury also refills the count of full-stack attacks left before the blast, using
         // the value for the current level.
         BossBrownHubState.remainingFullStackAttacksToFuryBlast
             = bossBrownData.furyFullStackAttacksBeforeBlast[DataSingleton.BossFightLevel - 1];
 
-        ShouldLaugh = shouldLaugh;
+        ShouldLaugh = decrease;
         CurrentFuryStacks = 0;
     }
 

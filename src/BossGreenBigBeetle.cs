@@ -81,7 +81,8 @@ public class BossGreenBigBeetle : MonoBehaviour, IDamageable, GreenMinionInterfa
         attack2,
         attack3,
         fall,
-        intro
+        intro,
+        Sleep = none // before its intro the beetle has no state
     }
 
     private void Awake()

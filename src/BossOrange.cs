@@ -5,7 +5,7 @@ using DG.Tweening;
 using Cinemachine;
 using UnityEngine.Rendering;
 using UnityEngine.UI;
-using static InputPlayer;
+using static InputHandler;
 using FMODUnity;
 using FMOD.Studio;
 

@@ -475,7 +475,7 @@ public class BossPink : MonoBehaviour, IDamageable
     /// <param name="minDistanceFromTarget">Minimum distance between new teleport and target</param>
     /// <param name="maxDistanceFromTarget">Maximum distance between new teleport and target</param>
     /// <param name="groundTeleport">Sets LastTeleportWasGrounded for next call</param>
-    public bool TryGetValidTeleportX(float lastTeleportX, float targetX, float arenaMinX, float arenaMaxX, float minDistanceFromPrevious, float minDistanceFromTarget, float maxDistanceFromTarget, bool groundTeleport)
+    public bool TryGetValidTeleportX(float lastTeleportX, float targetX, float arenaMinX, float arenaMaxX, float minDistanceFromPrevious, float minDistanceFromTarget, float maxDistanceFromTarget, bool groundTeleport = false)
     {
         // Collects up to four closed X intervals that satisfy the arena, previous-teleport and
         // target-distance rules; one interval is then picked uniformly and a point drawn inside

@@ -43,6 +43,7 @@ public class BossPinkBasicBulletScript : MonoBehaviour, IDamageable
         BuffedRasenganTrail,
         BuffedTailWhip,
         BuffedStomp,
+        GiantBulletIndicator = GiantBullet, // a pattern whose type is this fires one giant bullet
     }
 
     private void Awake()

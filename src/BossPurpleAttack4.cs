@@ -45,7 +45,7 @@ public class BossPurpleAttack4 : BossPurpleState
                 particle.Stop();
             }
             // recalcular tempo da mecânica
-            bossPurple.purpleArenaMechanismsManager.AdjustMechanismsAndChangeSecondary(bossPurpleData.arenaTrapStakesMechanismsMultiplier, bossPurpleData.arenaTrapStakesMechanismsTimeToChange);
+            bossPurple.purpleArenaMechanismsManager.AdjustMechanismsAndChangeSecondary(bossPurpleData.arenaTrapStakesMechanismsMultiplier, bossPurpleData.arenaTrapStakesMechanismsTimeToChange, true);
 
             // desativar todas as plataformas
             for (int i = 0; i < bossPurple.purpleArenaPlatformScriptArray.Length; i++)
@@ -163,7 +163,7 @@ public class BossPurpleAttack4 : BossPurpleState
     {
         base.Exit();
         trapAttackHasStarted = false;
-        bossPurple.purpleArenaMechanismsManager.SetMechanismsToDefault();
+        bossPurple.purpleArenaMechanismsManager.SetMechanismsToDefault(DataSingleton.BossFightLevel < bossPurpleData.overclockMinLvToUse);
 
         // Resetting the drop timer keeps automatic drops from firing the moment they are
         // re-enabled.

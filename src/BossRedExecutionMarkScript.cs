@@ -18,7 +18,8 @@ public class BossRedExecutionMarkScript : MonoBehaviour
     {
         none,
         playerIsBeingExecuted,
-        bossIsBeingExecuted
+        bossIsBeingExecuted,
+        noExecution = none
     }
 
     private void Awake()

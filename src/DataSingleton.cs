@@ -69,6 +69,10 @@ public class DataSingleton : MonoBehaviour {
 
     public Kami CurrentKami {get; set;} //this is only for defeat screen 
 
+    // Skills given up together at the cocoon; their balls (0.6 s, then one every 0.5 s) all spawn
+    // within CaterpillarScript's 5 s charge.
+    public const int MAX_EQUIPED_SKILLS = 9;
+
     /// <summary>
     /// Indexed by the Kami enum value, so it covers the ten colour kami (0 to 9) and not nullKami
     /// or TairaFinalBoss.
@@ -216,9 +220,11 @@ public class DataSingleton : MonoBehaviour {
         }
     }
 
-    public enum Kami {RED, CYAN, ORANGE, PURPLE, JADE, BLUE, YELLOW, PINK, BROWN, GREEN, nullKami, TairaFinalBoss};
+    // ALL counts the ten colour kami (RED to GREEN) and bounds loops over them; WHITE is named only
+    // by the demo's knot filter and matches no colour kami.
+    public enum Kami {RED, CYAN, ORANGE, PURPLE, JADE, BLUE, YELLOW, PINK, BROWN, GREEN, nullKami, TairaFinalBoss, WHITE, ALL = 10};
 
-    public enum GameMode {Debug, Default, HardMode, Demo};
+    public enum GameMode {Debug, Default, HardMode, Demo, MainMenus, NormalMode, BossRush, WORLD_TOUR, Normal = NormalMode};
 
     public enum SavePointLocation { Statue, Red, Cyan, Orange, Purple, Jade, Yellow_Left, Yellow_Right, Pink, Brown, Green, Inbetween, Statue_HubDeath, Blue, Taira};
 }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using static DataSingleton;
 
 /// <summary>
 /// Dog that rises when the player comes near, lies down when they walk off, and can be petted,

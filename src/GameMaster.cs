@@ -127,6 +127,14 @@ public class GameMaster : MonoBehaviour
 
     public RumblePattern CurrentRumblePattern { get; private set; }
     public enum RumblePattern { Constant, Linear, Pulses }
+    /// <summary>
+    /// Layer numbers, the ones the boss scripts that the Taira ones mirror hard-code.
+    /// </summary>
+    public enum Layers { GroundLayer = 8, CharacterLayer = 10, MinibossLayer = 20 }
+    // Shake priorities passed to QueueShakeCamera's int priority.
+    public static class ShakeImportance { public const int Medium = 1; }
+    public static class ShakeCameraPriority { public const int Enemy = 1; }
+    public enum SoundCategory { SFX = 1 }
     
     [Header("SceneTransition")]
     public static bool allowSceneTransition = false;
@@ -1606,7 +1614,7 @@ public class GameMaster : MonoBehaviour
     }
 
     public void QueueGamepadRumbleLinear(float startLowFrequency, float StartHighFrequency,
-        float finalLowFrequency, float finalHighFrequency, float duration, int priority)
+        float finalLowFrequency, float finalHighFrequency, float duration, int priority = 0)
     {
         if (Gamepad.current != null && InputHandler.currentPlayerInputType == InputHandler.PlayerInputType.gamepad
             && priority >= currentGamepadRumblePriority)
@@ -1853,7 +1861,7 @@ public class GameMaster : MonoBehaviour
         Time.timeScale = timeScale;
     }
 
-    public void QueueShakeCamera(float intensity, float duration, int priority)
+    public void QueueShakeCamera(float intensity, float duration, int priority = 0)
     {
         // Requests below the current shake priority, or any request while ScreenShakeLock is set,
         // are dropped.
@@ -2005,7 +2013,7 @@ public class GameMaster : MonoBehaviour
 
     #region TweenAnimations
 
-    public void MoveAllHudElementsToPosition(bool onScreen)
+    public void MoveAllHudElementsToPosition(bool onScreen = false)
     {
         MovePlayerHealthAndEnergyToPosition(onScreen);
         MoveBossHealthBarToPosition(onScreen);

@@ -29,7 +29,25 @@ public class HitEffectsScript : MonoBehaviour
         Slam,
         RedExecution,
         IgnorePlayerHyperArmor,
+
+        // Bounds of the ranges that some hurtboxes exempt from knockback or breaking. Like the
+        // 5 to 7 checks of PurpleBarrelScript and YellowJewelHitboxScript, they span the retaliate
+        // effects; GuardBreak spans the guard break alone.
+        GuardBreak = GuardBreakOnPlayer,
+        SwordNail = Retaliate_1, TiarudaSword = Retaliate_3,
+        HomingShockBullet = Retaliate_1, LightRedPlayerBullet = Retaliate_3,
+        Flame = Retaliate_1, P_Grenade = Retaliate_3,
+        antEnemyHitA = Retaliate_1, noHitReaction = Retaliate_3,
+        Charged1 = Retaliate_1, Charged3 = Retaliate_3,
+        KarasuSummoningCounter = Retaliate_1, KarasuSummoningCounterOnPlayer = Retaliate_3,
+        BigPlayerKnockbackLeft = Retaliate_1, BigPlayerKnockbackDown = Retaliate_3,
     }
+
+    /// <summary>
+    /// Used as a TakeHit direction: Down is 2, the value for hits from above, and Up is 0, a hit
+    /// from no side.
+    /// </summary>
+    public enum FacingDirection { Up = 0, Down = 2 }
 
     public enum TargetType
     {

@@ -143,7 +143,7 @@ public class OwlBoyScript : GenericNpcScript {
 
     public void FollowOwl() {
         if (!owlIsFollowingPlayer) {
-            PlayerScript playerMovementScript = GameMaster.playerStaticRef;
+            Player playerMovementScript = GameMaster.playerStaticRef;
             // The transformation only starts while the player is idle or running.
             if (playerMovementScript.StateMachine.CurrentState == playerMovementScript.IdleState || playerMovementScript.StateMachine.CurrentState == playerMovementScript.RunState) {
                 owlIsFollowingPlayer = true;

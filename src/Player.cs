@@ -1453,7 +1453,7 @@ public class Player : MonoBehaviour, IDamageable
         BlinkCurveTime = 0f;
         PlayerMaterialIsBlinking = true;
     }
-    public void TakeHit(float amount, int direction, HitEffectsScript.HitEffect hitEffect, Collider2D attackerCollider)
+    public void TakeHit(float amount, int direction, HitEffectsScript.HitEffect hitEffect, Collider2D attackerCollider = null)
     {
         if (!GameMaster.InvencibilityMode && StateMachine.CurrentState != DeathState)
         {
@@ -1914,7 +1914,7 @@ public class Player : MonoBehaviour, IDamageable
 
     public Vector2 VariableKnockbackSpeed { get; private set; }
     public AnimationCurve VariableKnockbackCurve { get; private set; }
-    public void StartVariableKnockback(float velocity, Vector2 angle, int direction, float duration, AnimationCurve animationCurve)
+    public void StartVariableKnockback(float velocity, Vector2 angle, int direction, float duration, AnimationCurve animationCurve = null)
     {
         // Knockback applies only to a living player or one on borrowed time, and never during the
         // petals state.
@@ -2539,5 +2539,11 @@ public class Player : MonoBehaviour, IDamageable
         ground,
         air
     }
+
+    /// <summary>
+    /// A value of CurrentOrangeGemState (see UpdateOrangeGemState: 2 is the last state with shield
+    /// energy left). An int constant, since callers compare it with that int.
+    /// </summary>
+    public static class OrangeGemState { public const int Cracked = 2; }
     #endregion
 }

@@ -1,6 +1,6 @@
 using DG.Tweening;
 using UnityEngine;
-using static CameraScript;
+using static VirtualCameraScript;
 using static GameMaster;
 using static Player;
 

@@ -122,7 +122,7 @@ public class PlayerDeathState : PlayerState
 		}
 		// Zero gravity with velocity zeroed each physics step keeps the body frozen where it died.
 		player.rb.gravityScale = 0f;
-		player.SetCanTakeHitTo(targetCanTakeHit: false);
+		player.SetCanTakeHitTo(false);
 	}
 
 	public override void Exit()

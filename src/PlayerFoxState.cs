@@ -98,7 +98,7 @@ public class PlayerFoxState : PlayerState
 			currentKamiDifficultyGroup = DataSingleton.kamiDifficultyGroupArray[Mathf.Clamp(DataSingleton.defeatedKamiList.Count - 1, 0, int.MaxValue)];
 		}
 		player.playerGroundCollider.enabled = false;
-		player.SetPlayerDetectBossCollisionTo(targetExistence: false);
+		player.SetPlayerDetectBossCollisionTo(false);
 		player.rb.gravityScale = 0f;
 		// Cleared so the first spirit reached again speaks the main line for the newest defeat.
 		InbetweenKamiScript.firstInbetweenKamiAlreadySpawned = false;
@@ -121,11 +121,11 @@ public class PlayerFoxState : PlayerState
 	public override void Exit()
 	{
 		// Reading the last entry needs at least one defeated spirit when this state is left.
-		GameMaster.gameMasterStaticRef.SetTargetSkillUnlockedTo(DataSingleton.defeatedKamiList[DataSingleton.defeatedKamiList.Count - 1], targetValue: true);
+		GameMaster.gameMasterStaticRef.SetTargetSkillUnlockedTo(DataSingleton.defeatedKamiList[DataSingleton.defeatedKamiList.Count - 1], true);
 		StopFoxStepsSoundInstance();
 		player.SetAddedSpriteRendererFlipXToFalse();
 		player.playerGroundCollider.enabled = true;
-		player.SetPlayerDetectBossCollisionTo(targetExistence: true);
+		player.SetPlayerDetectBossCollisionTo(true);
 		player.GravityReset();
 		// Spawned spirits belong to this walk and are destroyed on leaving so the next walk starts
 		// empty.

@@ -18,6 +18,8 @@ public class VirtualCameraScript : MonoBehaviour
     public static int CurrentShakePriority { get; set; }
     public static bool UnscaledTimeShake { get; set; } = false;
     private Tween cameraTween;
+    // Shake priorities of Taira's blue attacks.
+    public enum CameraShakeType { TairaBlueCut, TairaBlueSpear }
 
     private void OnEnable()
     {
