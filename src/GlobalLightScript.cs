@@ -6,11 +6,11 @@ using UnityEngine.Rendering.Universal;
 /// </summary>
 public class GlobalLightScript : MonoBehaviour
 {
-    [SerializeField] private Light2D thisLight;
+    [SerializeField] protected Light2D thisLight;
 
     [SerializeField] private float timeToChangeIntensity = 0.5f;
 
-    private bool isChangingIntensity = false;
+    protected bool isChangingIntensity = false;
     private float startTime;
     private float startIntensity;
     private float goalIntensity;
