@@ -80,7 +80,7 @@ public class OldLadyScript : GenericNpcScript
             }
         }
 
-        if (InputHandler.CurrentInteractive == this)
+        if (InputHandler.CurrentInteractive == this && !GameMaster.GameplayInputsAreActive)
         {
             if (!GameMaster.GameplayInputsAreActive)
             {

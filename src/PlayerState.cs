@@ -40,7 +40,7 @@ public class PlayerState
         this.animBoolName = animBoolName;
     }
 
-    public virtual void Enter() // AT BASE CLASS - CALL THIS ON CHILDREN BEFORE ANYTHING ELSE
+    public virtual void Enter()
     {
         DoChecks();
         player.anim.SetBool(animBoolName, true);
@@ -49,7 +49,7 @@ public class PlayerState
         justEnteredState = true;
     }
 
-    public virtual void Exit() // AT BASE CLASS - CALL THIS ON CHILDREN AFTER EVERYTHING ELSE
+    public virtual void Exit()
     {
         player.anim.SetBool(animBoolName, false);
         isExitingState = true;

@@ -14,6 +14,14 @@
 // - "events": at "time" (seconds into the state) "function" is called on every MonoBehaviour of
 //   the Animator's GameObject, with intParameter, floatParameter or stringParameter when the
 //   method takes an int, float or string. Time runs at Time.deltaTime x speed, after Update.
+// - "ints" (optional): {"introModifier":1}: the state is only entered (by its bool) while these
+//   integer parameters hold these values (a trigger's state too); SetInteger moves between such
+//   states of one bool.
+// - "from" (optional): the state's trigger only takes it from the state of that name (a
+//   transition from one state), so one trigger can lead on from a state and start elsewhere.
+// - "active" (optional): [{"path":"Hitbox","from":0.1,"to":0.2}]: the child object of that name
+//   (at any depth) is active only from "from" to "to" seconds into the state, as an animated
+//   GameObject.active curve would make it; leaving the state turns it off.
 // The data is handed in with the stand-in-only RuntimeAnimatorController.FromJson(json), assigned
 // to animator.runtimeAnimatorController.
 using System;
@@ -33,6 +41,9 @@ namespace UnityEngine
             public float length;
             public bool loop;
             public List<Event> events = new List<Event>();
+            public List<Active> active;
+            public Dictionary<string, int> ints;
+            public string from;
             internal int Hash => Animator.Hash(name);
         }
         internal class Event
@@ -41,6 +52,7 @@ namespace UnityEngine
             public int intParameter;
             public string function, stringParameter;
         }
+        internal class Active { public string path; public float from, to; }
         class Data { public List<State> states = new List<State>(); }
 
         internal List<State> m_States = new List<State>();
@@ -85,12 +97,23 @@ namespace UnityEngine
         {
             bool was = GetBool(name);
             m_Bools[name] = value;
-            if (value && !was) Enter(m_Controller?.Find(s => s.boolName == name), 0f);
+            if (value && !was) Enter(m_Controller?.Find(s => s.boolName == name && IntsMatch(s)), 0f);
         }
         public int GetInteger(string name) => m_Ints.TryGetValue(name, out var v) ? v : 0;
-        public void SetInteger(string name, int value) => m_Ints[name] = value;
+        public void SetInteger(string name, int value)
+        {
+            m_Ints[name] = value;
+            var cur = m_State;
+            if (cur?.ints != null && cur.boolName != null && cur.ints.TryGetValue(name, out var v) && v != value)
+                Enter(m_Controller.Find(x => x.boolName == cur.boolName && x.ints != null && IntsMatch(x)), 0f);
+        }
+        bool IntsMatch(RuntimeAnimatorController.State s)
+        {
+            if (s.ints != null) foreach (var kv in s.ints) if (GetInteger(kv.Key) != kv.Value) return false;
+            return true;
+        }
         // A trigger is consumed at once by the state it enters, so there is none left to reset.
-        public void SetTrigger(string name) => Enter(m_Controller?.Find(x => x.trigger == name), 0f);
+        public void SetTrigger(string name) => Enter(m_Controller?.Find(x => x.trigger == name && IntsMatch(x) && (x.from == null || x.from == m_State?.name)), 0f);
         public void ResetTrigger(string name) { }
 
         public void Play(int stateNameHash, int layer, float normalizedTime)
@@ -103,9 +126,27 @@ namespace UnityEngine
         void Enter(RuntimeAnimatorController.State s, float time)
         {
             if (s == null) return;
+            if (m_State != null && m_State != s) SetActives(m_State, -1f);
             m_State = s;
             m_Time = time;
             m_Entries++;
+            SetActives(s, time);
+        }
+
+        // Turns the state's animated child objects on inside their windows (off for time < 0).
+        void SetActives(RuntimeAnimatorController.State s, float time)
+        {
+            if (s.active == null) return;
+            foreach (var a in s.active)
+            {
+                var t = FindChild(transform, a.path);
+                if (t != null) t.gameObject.SetActive(time >= a.from && time < a.to);
+            }
+        }
+        static Transform FindChild(Transform t, string name)
+        {
+            foreach (var c in t.m_Children) { if (c.name == name) return c; var d = FindChild(c, name); if (d != null) return d; }
+            return null;
         }
 
         internal static int Hash(string s)
@@ -133,7 +174,7 @@ namespace UnityEngine
             float t0 = m_Time, t1 = t0 + dt;
             for (int guard = 0; guard < 100 && m_Entries == entries; guard++)
             {
-                if (s.length <= 0f || t1 < s.length) { m_Time = t1; Fire(s, t0, t1, false); return; }
+                if (s.length <= 0f || t1 < s.length) { m_Time = t1; SetActives(s, t1); Fire(s, t0, t1, false); return; }
                 if (t0 >= s.length && !s.loop) return;
                 m_Time = s.length;
                 if (!Fire(s, t0, s.length, true)) return;

@@ -17,7 +17,7 @@ namespace UnityEngine
         Keyframe[] m_Keys;
         public AnimationCurve() { m_Keys = new Keyframe[0]; }
         public AnimationCurve(params Keyframe[] keys) { m_Keys = keys == null ? new Keyframe[0] : (Keyframe[])keys.Clone(); Sort(); }
-        public Keyframe[] keys { get => (Keyframe[])m_Keys.Clone(); set { m_Keys = value == null ? new Keyframe[0] : (Keyframe[])value.Clone(); Sort(); } }
+        public Keyframe[] keys => (Keyframe[])m_Keys.Clone();
         public int length => m_Keys.Length;
         public Keyframe this[int index] => m_Keys[index];
         void Sort() => Array.Sort(m_Keys, (p, q) => p.time.CompareTo(q.time));

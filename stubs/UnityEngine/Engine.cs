@@ -25,6 +25,15 @@ namespace UnityEngine
 
         public static void Run(int frames) { for (int i = 0; i < frames; i++) Step(); }
 
+        // Takes an object and its children out of the scene as a prefab asset (stand-in only): object
+        // searches don't find it, scene loads don't destroy it, Instantiate copies it (Reset drops it).
+        public static void MakeAsset(GameObject root)
+        {
+            var list = new List<GameObject>();
+            Collect(root, list);
+            foreach (var go in list) s_Objects.Remove(go);
+        }
+
         public static void Reset()
         {
             foreach (var go in s_Objects)

@@ -40,7 +40,8 @@ namespace UnityEngine
         }
         public T[] GetComponents<T>() { var l = new List<T>(); Collect(this, l, true, true); return l.ToArray(); }
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
-        public T GetComponentInChildren<T>(bool includeInactive) { var l = new List<T>(); Collect(this, l, includeInactive, false, true); return l.Count > 0 ? l[0] : default; }
+        // The object itself is always searched, active or not; its children only when active (or includeInactive).
+        public T GetComponentInChildren<T>(bool includeInactive) { var l = new List<T>(); Collect(this, l, true, true, true); if (l.Count == 0) Collect(this, l, includeInactive, false, true); return l.Count > 0 ? l[0] : default; }
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) { var l = new List<T>(); Collect(this, l, includeInactive, false); return l.ToArray(); }
         public T GetComponentInParent<T>(bool includeInactive)

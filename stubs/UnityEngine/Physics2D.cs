@@ -40,7 +40,8 @@ namespace UnityEngine
 
     public class Collider2D : Behaviour
     {
-        internal readonly int m_Id = Physics2D.NextId();
+        // Each collider, clones included, keys its own contacts.
+        [NonSerialized] internal readonly int m_Id = Physics2D.NextId();
 
         public bool isTrigger { get; set; }
         public Vector2 offset { get; set; }

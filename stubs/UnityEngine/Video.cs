@@ -15,7 +15,9 @@ namespace UnityEngine.Video
         public event EventHandler prepareCompleted;
         public event EventHandler loopPointReached;
 
-        public string url { get; set; }
+        string m_Url;
+        // A new clip has to be prepared again.
+        public string url { get => m_Url; set { m_Url = value; isPrepared = false; } }
         public RenderTexture targetTexture { get; set; }
         public bool isPrepared { get; private set; }
         public bool isPlaying { get; private set; }
