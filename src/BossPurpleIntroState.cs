@@ -2,10 +2,11 @@ using UnityEngine;
 
 /// <summary>
 /// Fight intro: the player walks in and points the sword, and PlayerIntroState then triggers the
-/// boss's yell. The yell's action event lets the player's intro finish, and its end starts the
-/// fight: the boss music, the automatic platform drops and the mega crusher's first-use delay. A
-/// retry of the same kami has no intro, so the fight starts once gameplay inputs are back. A decoy
-/// only parks here while it is back in the pool (PurpleDecoyScript.ReturnDecoyToPool).
+/// boss's yell. The yell's action event lets the player's intro finish; once the yell has ended
+/// and gameplay inputs are back the fight starts: the boss music, the automatic platform drops and
+/// the mega crusher's first-use delay. A retry of the same kami has no intro, so the fight starts
+/// once gameplay inputs are back. A decoy only parks here while it is back in the pool
+/// (PurpleDecoyScript.ReturnDecoyToPool).
 /// </summary>
 public class BossPurpleIntroState : BossPurpleState
 {
@@ -29,11 +30,6 @@ public class BossPurpleIntroState : BossPurpleState
     public override void AnimationFinishTrigger()
     {
         base.AnimationFinishTrigger();
-
-        if (!bossPurple.isDecoy)
-        {
-            isSkillDone = true;
-        }
     }
 
     public override void DoChecks()
@@ -76,7 +72,7 @@ public class BossPurpleIntroState : BossPurpleState
     {
         base.LogicUpdate();
 
-        if (!bossPurple.isDecoy && !firstConsecutiveFight && GameMaster.GameplayInputsAreActive)
+        if (!bossPurple.isDecoy && (isAnimationFinished || !firstConsecutiveFight) && GameMaster.GameplayInputsAreActive)
         {
             isSkillDone = true;
         }
