@@ -1,8 +1,12 @@
-// What the "Demo Hub" holds for the demo job: the gameplay objects, DemoObjectsManager with a
-// demo-only sign and a full-game door, the DemoGateScript boss gates (blank art, a trigger box, the
-// input pop-up and the load screen) and the inbetween floating head; the fight scenes (no boss);
-// and the menu clicks.
+// What the "Demo Hub" holds for the demo job: the gameplay objects and the hub's loader
+// (GameScene.BuildHub) with the intro (cutscene clips, haiku, the statue's eyes and knot fires),
+// the statue's infinity knot, the in-between corridor with the floating head that grabs the player
+// before the last fight, DemoObjectsManager with a demo-only sign and a full-game door, and the
+// DemoGateScript boss gates (blank art, a trigger box, the input pop-up and the load screen); the
+// fight scenes (no boss); and the menu clicks.
 using System;
+using System.Reflection;
+using Cinemachine;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -33,14 +37,107 @@ public static class DemoScene
 
     static void BuildHub()
     {
-        GameScene.BuildGameplay(new Vector3(5f, 0f, 0f));
+        var player = GameScene.BuildGameplay(Vector3.zero);
+        GameScene.BuildHub(player);
+        BuildIntro(player);
+        BuildInbetween(player);
         var manager = Scenes.Make<DemoObjectsManager>("DemoObjectsManager");
         Scenes.Set(manager, "objsToActivateIfDemo", new[] { Scenes.Inactive(Scenes.Make<Transform>("DemoSign")).gameObject });
         Scenes.Set(manager, "objsToDeactivateIfDemo", new[] { Scenes.Make<Transform>("FullGameDoor").gameObject });
         Gate(DataSingleton.Kami.RED, 5f);
         Gate(DataSingleton.Kami.JADE, -5f);
-        var head = GameScene.Blank(Scenes.Make<InbetweenFloatingHead>("InbetweenFloatingHead"));
-        head.transform.position = new Vector3(20f, 2f, 0f);
+        // The statue's knot: a fire per kami value (WHITE included), as the code indexes it.
+        var knot = Scenes.Make<InfinityKnotScript>("StatueKnot");
+        Scenes.Set(knot, "statueInfinityKnot", true);
+        knot.fireballObjArray = new GameObject[(int)DataSingleton.Kami.WHITE + 1];
+        for (int i = 0; i < knot.fireballObjArray.Length; i++) knot.fireballObjArray[i] = Scenes.Make<Transform>("StatueFire" + i, knot.transform).gameObject;
+    }
+
+    static object Get(object target, string field) =>
+        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+
+    // The intro besides the hub's cutscene player: the haiku (a button after its lines ends it,
+    // wired to the cutscene's end), the black panel after the second clip (wired the same way),
+    // the statue's kami eyes, knot fires (their flame goes out on the fade of Data/Animators/KnotFire.json) and
+    // camera, and the clap's particles.
+    static void BuildIntro(Player player)
+    {
+        var video = UnityEngine.Object.FindObjectOfType<VideoPlayerScript>(true);
+        var haiku = GameScene.Blank(((GameObject)Get(video, "haikuObj")).AddComponent<HaikuScreenScript>());
+        foreach (var f in new[] { "haikuText1", "haikuText2", "haikuText3" })
+            Scenes.Set(haiku, f, Scenes.Make<TMPro.TextMeshProUGUI>(f, haiku.transform));
+        Scenes.Set(haiku, "gameMaster", UnityEngine.Object.FindObjectOfType<GameMaster>());
+        var indicator = (GameObject)Get(haiku, "inputIndicatorObj");
+        indicator.SetActive(false);
+        indicator.AddComponent<AnyButtonEventScript>().anyButtonEvent.AddListener(haiku.HaikuButtonPressed);
+        haiku.transitionToHubSceneEvent.AddListener(video.FinishCutscene);
+        var panel = ((GameObject)Get(video, "skipBlackPanel")).AddComponent<CallEventScript>();
+        Scenes.Set(panel, "delayedEventDelay", 0.5f);
+        panel.delayedEvent.AddListener(video.FinishCutscene);
+
+        var statue = UnityEngine.Object.FindObjectOfType<StatueIntroCameraScript>();
+        var statueCam = (GameObject)Get(statue, "defaultStatueCamera");
+        var vcam = statueCam.AddComponent<CinemachineVirtualCamera>();
+        vcam.Follow = player.playerCameraFollowTransform;
+        statueCam.AddComponent<CinemachineBasicMultiChannelPerlin>();
+        Scenes.Set(statueCam.AddComponent<VirtualCameraScript>(), "cinemachineVirtualCamera", vcam);
+        var eyes = new FadeTextScript[10];
+        var fires = new GameObject[10];
+        for (int i = 0; i < 10; i++)
+        {
+            eyes[i] = Scenes.Inactive(GameScene.Fade("KamiEyes" + i, statue.transform));
+            var fire = Scenes.Make<Animator>("KnotFire" + i, statue.transform);
+            Scenes.Make<Transform>("Flame", fire.transform);
+            fire.runtimeAnimatorController = GameScene.Controller("KnotFire");
+            fires[i] = fire.gameObject;
+        }
+        Scenes.Set(statue, "kamiEyesLights", eyes);
+        Scenes.Set(statue, "kamiEyesLightOrderArray", new[] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9 });
+        Scenes.Set(statue, "knotFires", fires);
+        GameScene.Blank(player.playerData.clapParticlesObj.AddComponent<PlayerClapParticlesScript>());
+    }
+
+    // The in-between corridor (InbetweenScript, started and ended by the hub's wired events), a
+    // kami's place every 5 units back from x = 50, and at its end (x = 56) the floating head: the
+    // player entering its catch trigger sets off the grab animation (Data/Animators/InbetweenFloatingHead.json).
+    static void BuildInbetween(Player player)
+    {
+        var hub = UnityEngine.Object.FindObjectOfType<HubLoadManagerScript>();
+        var inbetween = Scenes.Make<InbetweenScript>("Inbetween");
+        inbetween.inbetweenKamiObjs = new GameObject[10];
+        for (int i = 0; i < 10; i++) inbetween.inbetweenKamiObjs[i] = GameScene.Prefab("InbetweenKami" + (DataSingleton.Kami)i);
+        Scenes.Set(inbetween, "transitionWhitePanel", Scenes.Make<SpriteRenderer>("WhitePanel", inbetween.transform));
+        var cam = Scenes.Make<CinemachineVirtualCamera>("InbetweenCamera", inbetween.transform);
+        cam.gameObject.AddComponent<CinemachineFramingTransposer>();
+        Scenes.Set(inbetween, "cinemachineVirtualCamera", cam);
+        hub.startInbetweenEvent.AddListener(() => inbetween.gameObject.SetActive(true));
+        hub.endInbetweenEvent.AddListener(() => inbetween.gameObject.SetActive(false));
+        var dialogue = UnityEngine.Object.FindObjectOfType<KamiDialogueManagerScript>();
+        dialogue.kamiIconSpriteArray = new Sprite[10];
+        dialogue.lineColorArray = new Color[10];
+        hub.inbetweenKamiParentScripts = new InbetweenKamiParentScript[10];
+        for (int i = 0; i < 10; i++)
+        {
+            var place = GameScene.Blank(Scenes.Make<InbetweenKamiParentScript>("InbetweenKamiPlace" + i));
+            place.transform.position = new Vector3(player.playerData.inbetweenPointsOfInterestPositions[i + 1], 2f, 0f);
+            Scenes.Set(place, "kamiDialogueManagerScript", dialogue);
+            foreach (var f in new[] { "mainDialogueObj", "secondaryDialogueObj" }) ((GameObject)Get(place, f)).SetActive(false);
+            hub.inbetweenKamiParentScripts[i] = place;
+        }
+
+        var head = Scenes.Make<InbetweenFloatingHead>("InbetweenFloatingHead", inbetween.transform);
+        head.transform.position = new Vector3(56f, 0f, 0f);
+        var anim = head.gameObject.AddComponent<Animator>();
+        anim.runtimeAnimatorController = GameScene.Controller("InbetweenFloatingHead");
+        Scenes.Set(head, "anim", anim);
+        var catchTrigger = Scenes.Make<BoxCollider2D>("catchPlayerTrigger", head.transform);
+        catchTrigger.isTrigger = true;
+        catchTrigger.size = new Vector2(1f, 3f);
+        catchTrigger.offset = new Vector2(0f, 1.5f);
+        catchTrigger.gameObject.AddComponent<TriggerAScript>().evento.AddListener(head.SetTrigger);
+        Scenes.Set(head, "catchPlayerTrigger", catchTrigger.gameObject);
+        GameScene.Blank(head);
+        inbetween.gameObject.SetActive(false);
     }
 
     static void Gate(DataSingleton.Kami kami, float x)

@@ -22,6 +22,8 @@ public static class EndingsScene
         return c;
     }
 
+    static GameObject Find(string name) => System.Array.Find(Object.FindObjectsOfType<Transform>(true), t => t.name == name).gameObject;
+
     static GameObject Obj(string name, Transform parent, bool active = true) => Child<Transform>(name, parent, active).gameObject;
 
     public static TMP_Text Text(string name, Transform parent) => Child<TextMeshProUGUI>(name, parent);
@@ -38,13 +40,14 @@ public static class EndingsScene
     /// <summary>
     /// "Pseudo Kami - Taira": the boss (its script on the face's object, whose animator's events it
     /// takes), two hands with their animator, TairaData from its data file with blank prefabs (the
-    /// energy ball prefab carrying its script), the death effects, and the ending video player.
+    /// energy ball and every kami's attacks carrying their scripts), the death effects, the arena's
+    /// ground and walls, and the ending video player.
     /// </summary>
     public static TairaBossScript BuildTaira()
     {
         GameScene.BuildGameplay(new Vector3(-4f, 1f, 0f));
         var data = GameScene.LoadData<TairaData>("TairaData.json");
-        // GREEN's pooled attacks carry their scripts; the other prefabs are blank.
+        // GREEN's warrior and vines carry their scripts.
         var warrior = GameScene.Blank(GameScene.Prefab("greenWarriorObj").AddComponent<TairaGreenWarrior>());
         Scenes.Set(warrior, "hurtbox", warrior.gameObject.AddComponent<BoxCollider2D>());
         Scenes.Set(warrior, "hitEffectsScript", warrior.gameObject.AddComponent<HitEffectsScript>());
@@ -52,11 +55,25 @@ public static class EndingsScene
         var vine = GameScene.Blank(GameScene.Prefab("greenVineObj").AddComponent<TairaGreenVine>());
         Scenes.Set(vine, "hitbox", vine.gameObject.AddComponent<BoxCollider2D>());
         data.greenVineObj = vine.gameObject;
+        // The other kami's pooled attacks: each prefab carries its script (on a child where the
+        // script hands its parent back to the pool), the engine parts it uses, blank fields filled.
+        foreach (var (field, script, child) in KamiAttacks)
+        {
+            var prefab = GameScene.Prefab(field, typeof(BoxCollider2D), typeof(SpriteRenderer), typeof(Animator), typeof(Rigidbody2D));
+            prefab.GetComponent<BoxCollider2D>().isTrigger = true;
+            prefab.GetComponent<Rigidbody2D>().gravityScale = 0f;
+            if (System.IO.File.Exists(Scenes.DataPath("Animators/" + script.Name + ".json")))
+                prefab.GetComponent<Animator>().runtimeAnimatorController = GameScene.Controller(script.Name);
+            Fill(child ? Obj("Attack", prefab.transform).AddComponent(script) : prefab.AddComponent(script));
+            typeof(TairaData).GetField(field).SetValue(data, prefab);
+        }
+        // The buckler's arc fades in and out.
+        Scenes.Set(Field<SpriteRenderer>(data.orangeBucklerObj, "rotatingArc").gameObject.AddComponent<FadeTextScript>(), "curve", Curve(0.3f));
         // The hands' particle effects: a particle system that goes back to the pool after a while.
         foreach (var f in typeof(TairaData).GetFields())
             if (f.Name.EndsWith("ParticlesObj"))
             {
-                var effect = GameScene.Prefab(f.Name).AddComponent<ReturnToTairaPoolScript>();
+                var effect = ((GameObject)f.GetValue(data) ?? GameScene.Prefab(f.Name)).AddComponent<ReturnToTairaPoolScript>();
                 Scenes.Set(effect, "returnAfterTime", true);
                 Scenes.Set(effect, "timeToReturn", 2f);
                 Child<ParticleSystem>("Particles", effect.transform);
@@ -91,10 +108,74 @@ public static class EndingsScene
             Scenes.Set(boss, name, Child<ParticleSystem>(name, face.transform));
         Scenes.Set(boss, "deathLoopLight", Child<Light2D>("DeathLoopLight", face.transform));
 
+        Find("Floor").tag = "GroundTag";
+        Scenes.Set(Scenes.Make<SurfaceModifierManagerScript>("SurfaceModifier"), "surfaceArenaModifier", 2);
+        // The arena's walls, which stop the projectiles and barrels.
+        foreach (var x in new[] { -14f, 14f })
+        {
+            var wall = GameScene.BuildGround(new Vector2(x, 5f), new Vector2(2f, 30f), "ArenaWall");
+            wall.gameObject.layer = 21;
+            wall.gameObject.tag = "WallTag";
+        }
         boss.handArray = new[] { Hand(boss, false, -3.5f), Hand(boss, true, 3.5f) };
         BuildEndingVideoPlayer();
         face.gameObject.SetActive(true);
         return boss;
+    }
+
+    // The other kami's pooled attacks (TairaData fields) and their scripts; true: on a child.
+    static readonly (string field, System.Type script, bool child)[] KamiAttacks =
+    {
+        ("redProjectileObj", typeof(TairaRedProjectile), false), ("handAfterimageObj", typeof(AfterimageObjScript), false),
+        ("cyanTrailObj", typeof(TairaCyanTrail), false), ("cyanArrowObj", typeof(TairaCyanArrow), false), ("cyanTrapObj", typeof(TairaCyanTrap), false),
+        ("orangeBucklerObj", typeof(TairaOrangeBuckler), false), ("orangeRockObj", typeof(TairaOrangeRock), false), ("orangeMeteorObj", typeof(TairaOrangeMeteor), false),
+        ("purpleSummonObj", typeof(TairaPurpleSummon), false), ("purpleBarrelObj", typeof(TairaPurpleBarrel), false), ("purpleBombObj", typeof(TairaPurpleBomb), false),
+        ("jadeOrbObj", typeof(TairaJadeOrb), false), ("jadePillarObj", typeof(TairaJadePillar), false), ("jadeProjectileObj", typeof(TairaJadeProjectile), false),
+        ("jadeCometObj", typeof(TairaJadeComet), false), ("blueSpearObj", typeof(TairaBlueSpear), true), ("blueCutObj", typeof(TairaBlueCut), true),
+        ("yellowSwordObj", typeof(TairaYellowSword), false), ("yellowJewelObj", typeof(TairaYellowJewel), false), ("yellowMirrorObj", typeof(TairaYellowMirror), true),
+        ("yellowMandalaObj", typeof(TairaYellowMandalaBomb), false), ("pinkBulletObj", typeof(TairaPinkBullet), false), ("brownMonolithObj", typeof(TairaBrownMonolith), false),
+        ("brownRageBlastObj", typeof(TairaBrownRageBlast), false), ("brownFirstSweepParticlesObj", typeof(TairaBrownStartDust), false), ("greenProjectileObj", typeof(TairaGreenProjectile), false),
+    };
+
+    /// <summary>Fills a prefab script's empty serialized fields: the object's own collider, body
+    /// and animator; other parts (particles, lights, effects) on children of their own.</summary>
+    static void Fill(Component script)
+    {
+        var go = script.gameObject;
+        foreach (var f in script.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+        {
+            if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.IsDefined(typeof(HideInInspector), false)) continue;
+            var t = f.FieldType;
+            var v = f.GetValue(script);
+            if (t == typeof(AnimationCurve) && ((AnimationCurve)v).length == 0) f.SetValue(script, Curve(0.5f));
+            else if (t == typeof(GameObject) && (GameObject)v == null) f.SetValue(script, Obj(f.Name, go.transform));
+            else if (typeof(Component).IsAssignableFrom(t) && (Component)v == null) f.SetValue(script, Part(go, t, f.Name));
+            else if (t.IsArray && typeof(Component).IsAssignableFrom(t.GetElementType()) && ((System.Array)v).Length == 0)
+            {
+                var a = System.Array.CreateInstance(t.GetElementType(), 1);
+                a.SetValue(Part(go, t.GetElementType(), f.Name), 0);
+                f.SetValue(script, a);
+            }
+        }
+    }
+
+    /// <summary>The part a prefab's script holds in <paramref name="field"/>.</summary>
+    static T Field<T>(GameObject prefab, string field) where T : Component
+    {
+        foreach (var c in prefab.GetComponentsInChildren<MonoBehaviour>(true))
+            if (c.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic) is { } f)
+                return (T)f.GetValue(c);
+        return null;
+    }
+
+    static Component Part(GameObject go, System.Type t, string name)
+    {
+        var root = go.GetComponentInParent<Rigidbody2D>(true).gameObject;
+        if (t == typeof(Collider2D)) return root.GetComponent<BoxCollider2D>();
+        if (t == typeof(Rigidbody2D) || t == typeof(Animator) || t == typeof(HitEffectsScript))
+            return root.GetComponent(t) ?? root.AddComponent(t);
+        if (t.IsAbstract) return null;
+        return Obj("Part", Obj(name, go.transform).transform).AddComponent(t);
     }
 
     /// <summary>The knives' parent (inactive until a hand casts them) with five knives, each on

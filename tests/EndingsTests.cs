@@ -28,16 +28,17 @@ public class EndingsTests
 
     static bool SlotSaved(int slot) => File.Exists(Path.Combine(Engine.PersistentDataPath, "current" + slot + ".gureidata"));
 
-    /// <summary>A run with the ten kami defeated (the skills of the first nine granted in their
-    /// in-betweens; the tenth leads straight here) and the slot saved as the tenth kill leaves it
-    /// enters "Pseudo Kami - Taira"; returns once the fight starts.</summary>
-    static TairaBossScript EnterTaira(int slot, bool cocoon, out GameMaster gm)
+    /// <summary>A run with the ten kami defeated, <paramref name="last"/> the tenth (the skills of
+    /// the first nine granted in their in-betweens; the tenth leads straight here) and the slot
+    /// saved as the tenth kill leaves it enters "Pseudo Kami - Taira"; returns once the fight starts.</summary>
+    static TairaBossScript EnterTaira(int slot, bool cocoon, out GameMaster gm, DataSingleton.Kami last = DataSingleton.Kami.GREEN)
     {
         gm = GameScene.StartRun(slot, Run);
         for (int i = 0; i < 10; i++)
         {
-            DataSingleton.defeatedKamiList.Add((DataSingleton.Kami)i);
-            if (i < 9) gm.SetTargetSkillUnlockedTo((DataSingleton.Kami)i, true);
+            var kami = i == 9 ? last : (DataSingleton.Kami)(i < (int)last ? i : i + 1);
+            DataSingleton.defeatedKamiList.Add(kami);
+            if (i < 9) gm.SetTargetSkillUnlockedTo(kami, true);
         }
         if (cocoon) gm.GameData.currentGameDataDictionary["cocoonWasEnergized"] = "1";
         gm.SaveCurrentSlotData();
@@ -47,6 +48,16 @@ public class EndingsTests
         Assert.True(GameScene.RunUntil(() => boss != null && boss.bossCanAttack, 1300), Log);
         Assert.Equal(DataSingleton.Kami.TairaFinalBoss, DataSingleton.Instance.CurrentKami);
         return boss;
+    }
+
+    /// <summary>The first phase's last hit: the hands smash, the face powers up absorbing the
+    /// last kami defeated, and the second phase starts.</summary>
+    static void PowerUp(TairaBossScript boss, DataSingleton.Kami kami)
+    {
+        boss.handArray[0].TakeHit(boss.tairaData.bossHealthFirstPhase, 1, HitEffectsScript.HitEffect.None, Find("AttackHitbox").GetComponent<Collider2D>());
+        Assert.False(boss.bossCanAttack);
+        Assert.True(GameScene.RunUntil(() => boss.bossCanAttack, 600), Log);
+        Assert.Equal(kami, boss.AbsorbedKami);
     }
 
     /// <summary>Brings Taira down through the hands' hit path: the first phase, the power up that
@@ -65,10 +76,7 @@ public class EndingsTests
         Assert.True(GameScene.RunUntil(() => System.Array.Exists(hands, h => h.currentState == TairaHandScript.TairaHandState.knives), 3000), Log);
         Assert.True(GameScene.RunUntil(() => boss.knivesParent.gameObject.activeSelf, 300), Log);
         Assert.True(GameScene.RunUntil(() => !boss.knivesParent.gameObject.activeSelf && !hands[0].isAttacking && !hands[1].isAttacking, 900), Log);
-        boss.handArray[0].TakeHit(boss.tairaData.bossHealthFirstPhase, 1, HitEffectsScript.HitEffect.None, attacker);
-        Assert.False(boss.bossCanAttack);
-        Assert.True(GameScene.RunUntil(() => boss.bossCanAttack, 600), Log);
-        Assert.Equal(DataSingleton.Kami.GREEN, boss.AbsorbedKami);
+        PowerUp(boss, DataSingleton.Kami.GREEN);
         Assert.Equal(boss.tairaData.bossHealthSecondPhase, boss.BossCurrentHealth);
         // The absorbed kami's own attack: GREEN's warrior or vines, cast from the pool, then back to rest.
         var green = new[] { TairaHandScript.TairaHandState.green_warrior, TairaHandScript.TairaHandState.green_vines };
@@ -124,6 +132,60 @@ public class EndingsTests
         Assert.True(GameScene.RunUntil(() => data.ContainsKey("ACHIEVEMENT_INSURGENT"), 300), Log);
         Assert.True(GameScene.RunUntil(() => Active == "Main Menu", 400), Log);
         Assert.DoesNotContain("Exception", GameScene.Log);
+    }
+
+    // Each hand state of a kami's attacks and the pooled attack its cast brings out.
+    static readonly Dictionary<TairaHandScript.TairaHandState, string> AttackPrefabs = new()
+    {
+        [TairaHandScript.TairaHandState.red_projectile] = "redProjectileObj", [TairaHandScript.TairaHandState.red_execution] = "redExecutionRainObj",
+        [TairaHandScript.TairaHandState.cyan_arrows] = "cyanArrowObj", [TairaHandScript.TairaHandState.orange_meteors] = "orangeMeteorObj",
+        [TairaHandScript.TairaHandState.purple_summon] = "purpleSummonObj", [TairaHandScript.TairaHandState.purple_bombs] = "purpleBombObj",
+        [TairaHandScript.TairaHandState.jade_comets] = "jadeCometObj", [TairaHandScript.TairaHandState.blue_cut] = "blueCutObj",
+        [TairaHandScript.TairaHandState.blue_spear] = "blueSpearObj", [TairaHandScript.TairaHandState.yellow_mandalas] = "yellowMandalaObj",
+        [TairaHandScript.TairaHandState.yellow_mirror] = "yellowMirrorObj", [TairaHandScript.TairaHandState.yellow_sword] = "yellowSwordObj",
+        [TairaHandScript.TairaHandState.yellow_jewels] = "yellowJewelObj", [TairaHandScript.TairaHandState.pink_bullets] = "pinkBulletObj",
+        [TairaHandScript.TairaHandState.pink_shuriken] = "pinkBulletObj", [TairaHandScript.TairaHandState.brown_startDust] = "brownFirstSweepParticlesObj",
+        [TairaHandScript.TairaHandState.brown_monolith] = "brownMonolithObj",
+    };
+
+    // J7 Taira: whichever kami fell last, the power up absorbs it and Taira takes up its attacks
+    // (hand states named after it): the first one it picks brings its pooled attack out, the hand
+    // goes back to rest and the attack goes back to the pool.
+    [Fact]
+    public void TairaAbsorbsEachKamiAndCastsItsAttacks()
+    {
+        for (var kami = DataSingleton.Kami.RED; kami < DataSingleton.Kami.GREEN; kami++)
+        {
+            GameScene.Reset();
+            var boss = EnterTaira(0, false, out _, kami);
+            // The player stays out of harm's way (untouchable, as in a dodge) while Taira attacks.
+            GameMaster.playerStaticRef.SetCanTakeHitTo(false);
+            PowerUp(boss, kami);
+            TairaHandScript hand = null;
+            string prefix = kami.ToString().ToLower() + "_";
+            Assert.True(GameScene.RunUntil(() => (hand = System.Array.Find(boss.handArray, h => h.currentState.ToString().StartsWith(prefix))) != null, 3000), kami + Log);
+            var prefab = AttackPrefabs[hand.currentState];
+            GameObject attack = null;
+            Assert.True(GameScene.RunUntil(() => (attack = boss.genericRefsToDeactivateLater.Find(o => o.name.StartsWith(prefab) && o.activeSelf)) != null, 900), kami + " " + prefab + Log);
+            Assert.True(GameScene.RunUntil(() => !hand.isAttacking && hand.currentState == TairaHandScript.TairaHandState.idle, 1800), kami + " " + hand.currentState + Log);
+            // A summoned foe stays until the player strikes it down.
+            attack.GetComponentInChildren<IDamageable>()?.TakeHit(999f, 1, HitEffectsScript.HitEffect.None, Find("AttackHitbox").GetComponent<Collider2D>());
+            Assert.True(GameScene.RunUntil(() => boss.objectPool.Contains(attack), 1200), kami + " " + prefab + " not back in the pool");
+            // The second phase's last hit (under ORANGE the buckler guards a resting hand, so the
+            // hit waits for a smash or sweep). Under PINK Taira feigns death and fires its waves
+            // of bullets first. Then Taira dies and leaves the energy ball.
+            Assert.True(GameScene.RunUntil(() => (hand = System.Array.Find(boss.handArray, h => h.CanTakeHit)) != null, 1800), kami + Log);
+            hand.TakeHit(boss.BossCurrentHealth, 1, HitEffectsScript.HitEffect.None, Find("AttackHitbox").GetComponent<Collider2D>());
+            Assert.Equal(kami == DataSingleton.Kami.PINK, boss.PinkFakeDeath);
+            if (boss.PinkFakeDeath)
+            {
+                Assert.True(GameScene.RunUntil(() => Object.FindObjectsOfType<TairaPinkBullet>().Length >= 6, 300), Log);
+                Assert.True(GameMaster.BossCanDie);
+            }
+            Assert.True(GameScene.RunUntil(() => Object.FindObjectOfType<KamiEnergyBallScript>() != null, 3000), kami + Log);
+            Assert.Empty(DataSingleton.unlockedSkillList);
+            Assert.False(Log.Contains("Exception"), kami + Log);
+        }
     }
 
     /// <summary>What "Hub" and "Kami - Cyan" hold here: a gameplay scene with the pause menu,
@@ -277,10 +339,6 @@ public class EndingsTests
         Assert.False(gm.GameData.persistentGameDataDictionary.ContainsKey("totalCombatDefeats"));
 
         gm = GameScene.StartRun(1, Run);
-        // The rock's two lines, as the localization table would hold them (the shipped table lacks them).
-        var loc = LocalizationData.LOCALIZATION;
-        loc["DEATHS_ROCK_FIRST"] = new Dictionary<string, string> { [DataSingleton.CurrentLanguage] = "A first fall." };
-        loc["DEATHS_ROCK_COUNT"] = new Dictionary<string, string> { [DataSingleton.CurrentLanguage] = "$ falls. / Again." };
         DataSingleton.defeatedKamiList.Add(DataSingleton.Kami.RED);
         gm.SetNumberOfRetriesLeftTo(2);
         gm.SaveCurrentSlotData();

@@ -1,7 +1,9 @@
-// J7 boss fights: Red, Cyan, Orange, Jade and Purple. Each test builds the fight's scene
+// J7 boss fights: Red, Cyan, Orange, Jade and Purple. Each fight's test builds the fight's scene
 // (tests/FightsAScene.cs), lets the intro, hub and attacks run through the game's own code, and
-// takes the boss down to its death, the energy ball and the way back to the hub.
+// takes the boss down to its death, the energy ball and the way back to the hub. The "AtLevelTen"
+// tests run the attacks that only unlock at the top levels.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -66,6 +68,49 @@ public class FightsATests
         Assert.DoesNotContain("Exception", GameScene.Log);
     }
 
+    // Level 10: lost souls rise from the floor; one the player strikes dissipates uncounted, the
+    // others rise and turn the arena red; once enough have risen the boss's pose starts the red
+    // rain and its buff.
+    [Fact]
+    public void RedLostSoulsAtLevelTen()
+    {
+        StartFight("Kami - Red", 10, () => BuildRed());
+        // The game's own invincibility switch keeps the player standing through the minute the souls take.
+        GameMaster.InvencibilityMode = true;
+        try { RedLostSouls(); } finally { GameMaster.InvencibilityMode = false; }
+    }
+
+    void RedLostSouls()
+    {
+        var first = BossRed.firstBossRed;
+        BossRed Boss() => UnityEngine.Object.FindObjectOfType<BossRed>();
+        object State() => Boss()?.BossRedSM.CurrentState;
+        Watch(State, s => s.Last() == "BossRedHubState", 600);
+        Assert.Equal(first.bossRedData.lostSoulsCountToActivate, first.LostSoulsCountToActivate);
+
+        BossRedLostSoul soul = null;
+        Assert.True(GameScene.RunUntil(() => (soul = UnityEngine.Object.FindObjectOfType<BossRedLostSoul>()) != null, 60 * 10));
+        soul.TakeHit(1f, 1, HitEffectsScript.HitEffect.Basic_Attack, PlayerHitbox());
+        Assert.True(GameScene.RunUntil(() => !soul.gameObject.activeSelf, 60));
+        Assert.Equal(0, first.LostSoulsCount);
+
+        bool redder = false;
+        var seen = Watch(State, s =>
+        {
+            redder |= first.LostSoulsCount > 0 && first.LostSoulsCount < first.LostSoulsCountToActivate && first.arenaWall.color != first.bossRedData.arenaWallDefaultColor;
+            return s.Contains("BossRedAttack10") && s.Last() == "BossRedHubState";
+        }, 60 * 80);
+        output.WriteLine(string.Join(" ", seen));
+        Assert.True(redder);
+        // Souls still drifting when the count is reached rise with it and count too.
+        Assert.True(first.LostSoulsCount >= first.LostSoulsCountToActivate);
+        Assert.Equal(first.bossRedData.arenaWallRedColor.g, first.arenaWall.color.g, 3);
+        Assert.True(Boss().LostSoulsBuffActive);
+        Assert.Equal(first.bossRedData.lostSoulsBuffAnimSpeed, Boss().Anim.speed);
+        Assert.True(GameMaster.IsFightingBoss);
+        Assert.DoesNotContain("Exception", GameScene.Log);
+    }
+
     // Level 6: the hub's shots, jumps, mark and war banners; the player's presses hit the boss;
     // at zero health the death state runs TriggerBossDeath.
     [Fact]
@@ -103,6 +148,37 @@ public class FightsATests
         Assert.DoesNotContain("Exception", GameScene.Log);
     }
 
+    // Level 10: the strong winds push the player the way the boss faces until they die down; the
+    // kanji attack shows its five kanji one by one, then its last stroke hits the player.
+    [Fact]
+    public void CyanWindsAndKanjiAtLevelTen()
+    {
+        BossCyan cyan = null;
+        StartFight("Kami - Cyan", 10, () => cyan = BuildCyan());
+        var player = GameMaster.playerStaticRef;
+        object State() => cyan.BossCyanSM.CurrentState;
+        Watch(State, s => s.Last() == "BossCyanHubState", 600);
+
+        float push = 0f;
+        int kanji = 0, hpBeforeStroke = 0, hpAfterStroke = 0;
+        var seen = Watch(State, s =>
+        {
+            if (cyan.StrongWindsActive && push == 0f) push = player.CurrentGlobalPushSpeed * cyan.FacingDirection;
+            var parent = UnityEngine.Object.FindObjectOfType<CyanKanjiParent>();
+            if (parent != null) kanji = Math.Max(kanji, parent.GetComponentsInChildren<Animator>().Length);
+            if (s.Last() == "BossCyanAttack10") hpAfterStroke = player.PlayerHealth.PlayerCurrentHealth;
+            else if (!s.Contains("BossCyanAttack10")) hpBeforeStroke = player.PlayerHealth.PlayerCurrentHealth;
+            return s.Contains("BossCyanAttack8") && s.Contains("BossCyanAttack10") && s.Last() == "BossCyanHubState" && !cyan.StrongWindsActive;
+        }, 60 * 60);
+        output.WriteLine(string.Join(" ", seen));
+        Assert.Equal(cyan.bossCyanData.strongWindsSpeed, push);
+        Assert.Equal(0f, player.CurrentGlobalPushSpeed);
+        Assert.Equal(5, kanji);
+        Assert.True(hpAfterStroke < hpBeforeStroke);
+        Assert.True(AttacksBackToHub(seen, "BossCyanHubState") >= 3);
+        Assert.DoesNotContain("Exception", GameScene.Log);
+    }
+
     // Level 10, after Red: the shield and the attacks behind it, the parry, the salt that takes the
     // player's skill (the scythe), the lick and the devour; at zero health the skill comes back.
     [Fact]
@@ -124,14 +200,34 @@ public class FightsATests
         Assert.Equal(new[] { "BossOrangeIntroState", "BossOrangeHubState" }, seen);
         Assert.True(orange.ShieldIsActive);
 
-        bool salted = false;
+        // With the player in the middle, far enough from the walls, the boss calls the meteor; it
+        // falls, explodes on the ground and goes back to the pool.
+        var kb = UnityEngine.InputSystem.Keyboard.current;
+        bool meteor = false;
+        GameMaster.InvencibilityMode = true;
+        List<string> meteorSeen;
+        try { meteorSeen = Watch(State, s =>
+        {
+            meteor |= UnityEngine.Object.FindObjectsOfType<BossOrangeMeteorObjScript>(true).Any(m => !m.gameObject.activeSelf);
+            if (player.transform.position.x < -0.5f) kb[UnityEngine.InputSystem.Key.D].Press(); else kb[UnityEngine.InputSystem.Key.D].Release();
+            return meteor && s.Last() == "BossOrangeHubState";
+        }, 60 * 40); }
+        finally { GameMaster.InvencibilityMode = false; }
+        kb[UnityEngine.InputSystem.Key.D].Release();
+        Assert.True(meteor);
+        Assert.Contains("BossOrangeAttack5", meteorSeen);
+
+        // Collapse rocks fall, explode on the ground and go back to the pool.
+        bool salted = false, rock = false;
         seen = Watch(State, s =>
         {
             salted |= !DataSingleton.unlockedSkillList.Contains(DataSingleton.Kami.RED) && orange.saltHudArray[(int)DataSingleton.Kami.RED].gameObject.activeSelf;
-            return salted && s.Contains("BossOrangeDevour") && s.Last() == "BossOrangeHubState" && player.PlayerHealth.PlayerCurrentHealth < maxHp;
+            rock |= UnityEngine.Object.FindObjectsOfType<BossOrangeCollapseObjScript>(true).Any(r => !r.gameObject.activeSelf && r.transform.parent == null && r.GetComponent<Animator>().GetBool("explode"));
+            return salted && rock && s.Contains("BossOrangeDevour") && s.Last() == "BossOrangeHubState" && player.PlayerHealth.PlayerCurrentHealth < maxHp;
         }, 60 * 60);
         output.WriteLine(string.Join(" ", seen));
         Assert.True(salted);
+        Assert.True(rock);
         Assert.Equal(orange.bossOrangeData.devourStacksToReady, orange.PlayerDevourStacks);
         foreach (var state in new[] { "BossOrangeSaltThrow", "BossOrangeShieldOut", "BossOrangeShieldIn", "BossOrangeParry", "BossOrangeLickState", "BossOrangeDevour" })
             Assert.Contains(state, seen);
@@ -189,6 +285,43 @@ public class FightsATests
         Assert.DoesNotContain("Exception", GameScene.Log);
     }
 
+    // Level 10: the fight opens with the explosive wings, the phase change: the phoenix moves to
+    // its next health stage, the bar's gems and the animator show it. Later a teleport explosion
+    // drops its fire by the player and lands with its explosion.
+    [Fact]
+    public void JadePhaseChangeAndTeleportExplosionAtLevelTen()
+    {
+        BossCrimson jade = null;
+        StartFight("Kami - Jade", 10, () => jade = BuildJade());
+        GameMaster.InvencibilityMode = true;
+        try { JadePhaseChange(jade); } finally { GameMaster.InvencibilityMode = false; }
+    }
+
+    void JadePhaseChange(BossCrimson jade)
+    {
+        object State() => jade.BossCrimsonSM.CurrentState;
+        var seen = Watch(State, s => s.Contains("CrimsonAtkExplosiveWings") && s.Last() == "BossCrimsonHubState", 60 * 20);
+        Assert.Equal(new[] { "BossCrimsonIntroState", "BossCrimsonHubState", "CrimsonAtkExplosiveWings", "BossCrimsonHubState" }, seen);
+        Assert.Equal(1, jade.CrimsonCurrentHealthState);
+        Assert.Equal(1, jade.Anim.GetInteger("healthModifier"));
+        Assert.Equal(new[] { true, true, false }, jade.jadeBarGemsArray.Select(g => g.activeSelf));
+        Assert.False(jade.healthPhaseTransitionHitObj.activeSelf);
+        Assert.False(jade.FourthPhaseIsActive);
+        Assert.True(jade.CanTakeHit);
+
+        GameObject explosion = null;
+        seen = Watch(State, s =>
+        {
+            explosion ??= UnityEngine.Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name.StartsWith("teleportExplosionEffects"))?.gameObject;
+            return explosion != null && s.Last() == "BossCrimsonHubState";
+        }, 60 * 40);
+        output.WriteLine(string.Join(" ", seen));
+        Assert.Equal("CrimsonAtkTeleportExplosion", seen[seen.Count - 2]);
+        Assert.NotNull(explosion);
+        Assert.True(jade.transform.position.y < 1f);
+        Assert.DoesNotContain("Exception", GameScene.Log);
+    }
+
     // Level 6: the hub's decoys, dung, bamboo strikes, barrels and jumps; the arena drops the
     // platform nearest the player and speeds its mechanisms; the player's presses hit the boss; at
     // zero health the death state runs TriggerBossDeath.
@@ -223,12 +356,54 @@ public class FightsATests
         Assert.True(AttacksBackToHub(seen, "BossPurpleHubState") >= 2);
         Assert.True(player.PlayerHealth.PlayerCurrentHealth < maxHp);
 
+        // The acrobatics may leave the boss on a platform: the player waits for it on the floor.
+        Assert.True(GameScene.RunUntil(() => purple.transform.position.y < 1f, 60 * 30));
         Assert.True(PlayerHits(() => purple, () => BossBarScript.BossCurrentHP, () => purple.CanTakeHit && purple.transform.position.y < 1f));
 
         Assert.True(GameScene.RunUntil(() => purple.CanTakeHit));
         purple.TakeHit(BossBarScript.BossCurrentHP, 1, HitEffectsScript.HitEffect.Basic_Attack, PlayerHitbox());
         Assert.True(GameScene.RunUntil(() => State() == purple.BossPurpleDeathState, 5));
         AssertDeathAndHub(DataSingleton.Kami.PURPLE, retries);
+        Assert.DoesNotContain("Exception", GameScene.Log);
+    }
+
+    // Level 10: from the overclock level the gears run at the overclock rate; the mega crusher
+    // (level 8 on) marks the player's lane, speeds the gears, falls to the floor and breaks, then
+    // rises back to the pool and the gears go back to their default rate.
+    [Fact]
+    public void PurpleMegaCrusherAtLevelTen()
+    {
+        BossPurple purple = null;
+        StartFight("Kami - Purple", 10, () => purple = BuildPurple());
+        GameMaster.InvencibilityMode = true;
+        try { PurpleMegaCrusher(purple); } finally { GameMaster.InvencibilityMode = false; }
+    }
+
+    void PurpleMegaCrusher(BossPurple purple)
+    {
+        var data = purple.bossPurpleData;
+        object State() => purple.BossPurpleSM.CurrentState;
+        Watch(State, s => s.Last() == "BossPurpleHubState", 600);
+        Assert.Equal(data.overclockDefaultMechanismsMultiplier, purple.CurrentMechanismsDefaultRate);
+        Assert.True(GameScene.RunUntil(() => PurpleMechanismsMovementScript.currentMovementSpeedMultiplier == purple.CurrentMechanismsDefaultRate, 120));
+
+        BossPurpleMegaCrusher crusher = null;
+        bool landed = false, faster = false;
+        var seen = Watch(State, s =>
+        {
+            crusher ??= UnityEngine.Object.FindObjectOfType<BossPurpleMegaCrusher>();
+            faster |= PurpleMechanismsMovementScript.currentMovementSpeedMultiplier > purple.CurrentMechanismsDefaultRate;
+            landed |= crusher != null && crusher.gameObject.activeSelf && crusher.transform.position.y <= data.megaCrusherFloorHeight
+                && crusher.GetComponent<Animator>().GetBool("broken");
+            return landed && !crusher.gameObject.activeSelf && s.Last() == "BossPurpleHubState";
+        }, 60 * 60);
+        output.WriteLine(string.Join(" ", seen));
+        Assert.Contains("BossPurpleAttack9", seen);
+        Assert.True(faster);
+        Assert.True(landed);
+        Assert.False(crusher.gameObject.activeSelf);
+        Assert.True(BossPurple.autoPlatformDropsAreActive);
+        Assert.True(GameScene.RunUntil(() => Mathf.Abs(PurpleMechanismsMovementScript.currentMovementSpeedMultiplier - purple.CurrentMechanismsDefaultRate) < 0.01f, 120));
         Assert.DoesNotContain("Exception", GameScene.Log);
     }
 }

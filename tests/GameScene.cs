@@ -140,6 +140,10 @@ public static class GameScene
     {
         PlayerData = LoadData<PlayerData>("PlayerData.json");
         FillPrefabs(PlayerData);
+        // GREEN's companion, which the skills HUD reads once the skill is unlocked.
+        var frog = PlayerData.playerRegenerationData.regenerationObj;
+        frog.AddComponent<BoxCollider2D>();
+        Blank(frog.AddComponent<PlayerGreenSkillScript>());
 
         var go = new GameObject("Player") { tag = "PlayerTag", layer = PlayerLayer };
         go.transform.position = position;

@@ -23,7 +23,7 @@ public class NpcTests
     {
         GameScene.Load("Hub", () =>
         {
-            s_Player = GameScene.BuildGameplay(new Vector3(0f, 0.8f, 0f));
+            s_Player = GameScene.BuildGameplay(Vector3.zero);
             var clap = GameScene.Prefab("ClapParticles");
             GameScene.Blank(clap.AddComponent<PlayerClapParticlesScript>());
             GameScene.PlayerData.clapParticlesObj = clap;
@@ -53,7 +53,7 @@ public class NpcTests
     public void WinEarnsCurrencySphereSummonsNpcWhoTalksAndAdvances()
     {
         Run();
-        GameScene.Load("Kami - Red", () => GameScene.BuildGameplay(new Vector3(0f, 0.8f, 0f)));
+        GameScene.Load("Kami - Red", () => GameScene.BuildGameplay(Vector3.zero));
         Engine.Run(3);
         DataSingleton.Instance.CurrentKami = DataSingleton.Kami.RED;
         GameMaster.gameMasterStaticRef.TriggerBossDeath(Vector2.zero);
@@ -87,6 +87,40 @@ public class NpcTests
         Engine.Run(2);
         Assert.Equal("3", P("npcLadyState"));
         Assert.Equal("1", P("ACHIEVEMENT_LADY"));
+        Assert.DoesNotContain("Exception", GameScene.Log);
+    }
+
+    // J12 in Default mode the hub tops the currency up to one summon every frame (no win needed):
+    // the first visit's summon checks find none yet; on the next visit the first home's check
+    // spends it and the second finds none; a frame later it is back for the visit after.
+    [Fact]
+    public void DefaultModeTopsUpCurrencyEveryFrame()
+    {
+        GameScene.Reset();
+        GameScene.StartRun(0, DataSingleton.GameMode.Default);
+        DrunkardScript drunkard = null;
+        GiantScript giant = null;
+        Action home = () =>
+        {
+            drunkard = NpcScene.Npc<DrunkardScript>(new Vector3(-10f, 1f, 0f), new[] { "NPC_LADY_AFTER" },
+                npc => npc.gameObject.AddComponent<CallEventScript>().onStartEvent.AddListener(npc.SpawnNpcSphereIfPossible));
+            giant = NpcScene.Npc<GiantScript>(new Vector3(10f, 1f, 0f), null,
+                npc => npc.gameObject.AddComponent<CallEventScript>().onStartEvent.AddListener(npc.SpawnNpcSphereIfPossible));
+        };
+        Hub(home);
+        Assert.Equal("1", P("npcSummonCurrency"));
+        Assert.Null(P("npcDrunkardState"));
+        Assert.Null(P("npcGiantState"));
+
+        Hub(home);
+        Assert.Equal("0", P("npcDrunkardState"));
+        Assert.True(NpcScene.Get<GameObject>(drunkard, "inactiveNpcObj").activeSelf);
+        Assert.Null(P("npcGiantState"));
+        Assert.Equal("1", P("npcSummonCurrency"));
+
+        Hub(home);
+        Assert.Equal("0", P("npcGiantState"));
+        Assert.True(NpcScene.Get<GameObject>(giant, "inactiveNpcObj").activeSelf);
         Assert.DoesNotContain("Exception", GameScene.Log);
     }
 
@@ -146,6 +180,54 @@ public class NpcTests
         Assert.False(tanuki.tanukiMarksOnSpawn[1].gameObject.activeSelf);
         Assert.False(fishing.PlayerIsFishing);
         Assert.True(GameMaster.GameplayInputsAreActive);
+        Assert.DoesNotContain("Exception", GameScene.Log);
+    }
+
+    // J13 fishing's quit path, timed by the fishing animator's events: the rod throw (its sound and
+    // splash) opens the quit window; the interact key then only reels in and throws again, and the
+    // jump key reels in and ends the minigame with nothing saved.
+    [Fact]
+    public void FishingRodThrowOpensQuitWindowAndJumpQuits()
+    {
+        Run(data =>
+        {
+            data.persistentGameDataDictionary["npcTanukiState"] = "2";
+            data.persistentGameDataDictionary["npcTanukiLanternList"] = "1";
+        });
+        TanukiScript tanuki = null;
+        Hub(() =>
+        {
+            tanuki = NpcScene.Tanuki(new Vector3(8f, 1f, 0f), 1, "{\"totalFishArray\":[{\"x\":2,\"y\":1,\"z\":1}],\"minAndMaxCalmDuration\":{\"x\":60,\"y\":60},"
+                + "\"soundRodThrow\":{\"Path\":\"event:/SFX/Npc/RodThrow\"}}");
+            NpcScene.Spot(new Vector3(3f, 1f, 0f), new Vector2(1f, 2f), tanuki.FishingMinigame);
+        });
+        var fishing = NpcScene.Get<FishingMinigameScript>(tanuki, "fishingMinigameScript");
+        var anim = NpcScene.Get<Animator>(fishing, "playerFishingAnimator");
+        var splash = NpcScene.Get<GameObject>(fishing, "throwSplashEffects");
+        Func<bool> canQuit = () => NpcScene.Get<bool>(fishing, "canQuit");
+        Keyboard.current[Key.D].Press();
+        Assert.True(GameScene.RunUntil(() => fishing.PlayerIsFishing, 120));
+        GameScene.Release(Key.D);
+        Assert.True(GameScene.RunUntil(canQuit, 90));
+        Assert.True(splash.activeSelf);
+        Assert.Single(FMODUnity.RuntimeManager.PlayedEvents.FindAll(e => e == "event:/SFX/Npc/RodThrow"));
+
+        GameScene.Press(Key.E);
+        GameScene.Release(Key.E);
+        Assert.False(canQuit());
+        Assert.Equal((int)FishingMinigameScript.PlayerFishingModifier.lose, anim.GetInteger("fishingModifier"));
+        Assert.True(GameScene.RunUntil(canQuit, 120));
+        Assert.True(fishing.PlayerIsFishing);
+        Assert.Equal(2, FMODUnity.RuntimeManager.PlayedEvents.FindAll(e => e == "event:/SFX/Npc/RodThrow").Count);
+
+        GameScene.Press(Key.Space);
+        GameScene.Release(Key.Space);
+        Assert.True(GameScene.RunUntil(() => !fishing.gameObject.activeSelf, 120));
+        Assert.False(fishing.PlayerIsFishing);
+        Assert.False(splash.activeSelf);
+        Assert.True(GameMaster.GameplayInputsAreActive);
+        Assert.Equal("1", P("npcTanukiLanternList"));
+        Assert.Equal("2", P("npcTanukiState"));
         Assert.DoesNotContain("Exception", GameScene.Log);
     }
 
@@ -508,6 +590,319 @@ public class NpcTests
         Advance(caterpillar);
         Engine.Run(2);
         Assert.Equal("1", P("npcCaterpillarState"));
+        Assert.DoesNotContain("Exception", GameScene.Log);
+    }
+
+    // J12 NPCs won over by the player's skills: crouching with the frog (GREEN) by the wasted
+    // drunkard heals him instead of the player, who is at full health, sobering him; a yellow
+    // dash (the blink) near the peeking giant blinds him, saved as his eyepatch.
+    [Fact]
+    public void FrogHealsDrunkardAndBlinkBlindsGiant()
+    {
+        Run(data =>
+        {
+            data.persistentGameDataDictionary["npcDrunkardState"] = "1";
+            data.persistentGameDataDictionary["npcGiantState"] = "1";
+            DataSingleton.unlockedSkillList.AddRange(new[] { DataSingleton.Kami.GREEN, DataSingleton.Kami.YELLOW });
+        });
+        GiantScript giant = null;
+        Hub(() =>
+        {
+            GameScene.Blank(GameScene.PlayerData.playerFlashData.blinkOrbObj.AddComponent<PlayerYellowOrbScript>());
+            NpcScene.Npc<DrunkardScript>(new Vector3(1f, 1f, 0f), new[] { "NPC_LADY_AFTER" });
+            giant = NpcScene.Npc<GiantScript>(new Vector3(3f, 3f, 0f), null);
+        });
+        int health = s_Player.PlayerHealth.PlayerCurrentHealth;
+        Keyboard.current[Key.S].Press();
+        Assert.True(GameScene.RunUntil(() => P("npcDrunkardState") == "2", 60 * 5));
+        Keyboard.current[Key.S].Release();
+        Assert.Equal("1", P("ACHIEVEMENT_DRUNKARD"));
+        Assert.Equal(health, s_Player.PlayerHealth.PlayerCurrentHealth);
+        Assert.False(DrunkardScript.frogShouldHealDrunkard);
+        Engine.Run(30);
+        Assert.Equal("1", P("npcGiantState"));
+
+        GameScene.Press(Key.Space);
+        GameScene.Release(Key.Space, 10);
+        GameScene.Press(Key.K);
+        GameScene.Release(Key.K);
+        Assert.Equal(s_Player.DashState, s_Player.StateMachine.CurrentState);
+        Assert.True(GameScene.RunUntil(() => P("npcGiantState") == "3", 60));
+        Assert.Equal("1", P("ACHIEVEMENT_GIANT"));
+        Assert.Equal(GiantScript.GiantState.blinded, NpcScene.Get<GiantScript.GiantState>(giant, "currentState"));
+        Assert.DoesNotContain("Exception", GameScene.Log);
+    }
+
+    // J12 the purple decoy splits what NPCs watch: the eyes in the wall each follow the nearest
+    // of player and decoy, so with the decoy left of the left door and the player right of the
+    // right one both doors slide open (the tanuki behind them: P:npcWallEyesState saved empty);
+    // the fan man, facing the decoy, lets the player walk round to his back and knock his fan off.
+    [Fact]
+    public void DecoyOpensWallEyesDoorsAndLetsPlayerReachBackFan()
+    {
+        Run(data =>
+        {
+            data.persistentGameDataDictionary["npcWallEyesState"] = "1";
+            data.persistentGameDataDictionary["npcBackFanState"] = "1";
+            DataSingleton.unlockedSkillList.Add(DataSingleton.Kami.PURPLE);
+        });
+        WallEyesParentScript eyes = null;
+        BackFanScript fan = null;
+        Hub(() =>
+        {
+            NpcScene.Decoy(GameScene.PlayerData);
+            eyes = NpcScene.WallEyes(new Vector3(-1.5f, 1f, 0f));
+            fan = NpcScene.BackFan(new Vector3(-4.5f, 0f, 0f));
+        });
+        GameScene.Press(Key.A);
+        GameScene.Release(Key.A, 10);
+        Engine.Run(30);
+        Assert.True(NpcScene.Get<bool>(eyes, "rightDoorOpen"));
+        Assert.False(NpcScene.Get<bool>(eyes, "leftDoorOpen"));
+
+        GameScene.Press(Key.J, 75);
+        GameScene.Release(Key.J);
+        Assert.True(GameScene.RunUntil(() => P("npcWallEyesState") == "3", 120));
+        Assert.Equal("1", P("ACHIEVEMENT_EYES"));
+        Assert.True(NpcScene.Get<Animator>(eyes, "tanukiAnim").gameObject.activeSelf);
+
+        Keyboard.current[Key.A].Press();
+        Assert.True(GameScene.RunUntil(() => s_Player.transform.position.x <= -6f, 120));
+        GameScene.Release(Key.A, 10);
+        Assert.Equal(1, NpcScene.Get<int>(fan, "facingDirection"));
+        GameScene.Press(Key.D);
+        GameScene.Release(Key.D, 10);
+        GameScene.Press(Key.J);
+        GameScene.Release(Key.J, 20);
+        Assert.Equal("2", P("npcBackFanState"));
+        Assert.Equal("1", P("ACHIEVEMENT_FAN"));
+        Assert.False(NpcScene.Get<BackFanHurtbox>(fan, "backFanHurtbox").gameObject.activeSelf);
+        Assert.DoesNotContain("Exception", GameScene.Log);
+    }
+
+    // J12 the owl boy, talked to before (post first talk), turns into the owl at his shadow; the
+    // owl follows the player, and led to an ascension spot it flies up, leaving his coat there
+    // (P:npcOwlBoyState for that spot) with the achievement.
+    [Fact]
+    public void OwlFollowsPlayerToAscensionSpot()
+    {
+        Run(data => data.persistentGameDataDictionary["npcOwlBoyState"] = "2");
+        OwlBoyScript boy = null;
+        Hub(() => boy = NpcScene.OwlBoy(new Vector3(-4f, 0f, 0f), new Vector3(6f, 1f, 0f)));
+        var owl = NpcScene.Get<OwlBoyFollowScript>(boy, "owlFollowObj");
+        Assert.False(owl.gameObject.activeSelf);
+        Keyboard.current[Key.A].Press();
+        Assert.True(GameScene.RunUntil(() => NpcScene.Get<Animator>(boy, "anim").GetBool("transformation"), 120));
+        GameScene.Release(Key.A);
+        Assert.True(GameScene.RunUntil(() => owl.gameObject.activeSelf, 120));
+        Assert.True(GameScene.RunUntil(() => OwlBoyFollowScript.startedToFollow, 60));
+        Keyboard.current[Key.D].Press();
+        Assert.True(GameScene.RunUntil(() => P("npcOwlBoyState") == "4", 240));
+        GameScene.Release(Key.D);
+        Assert.Equal("1", P("ACHIEVEMENT_OWL"));
+        Assert.False(OwlBoyFollowScript.startedToFollow);
+        Assert.DoesNotContain("Exception", GameScene.Log);
+    }
+
+    // J12 the hat ghost, done scaring (saved jumpscare), can be spooked back: coming up to him
+    // plays his spookable moment, and a slam (BROWN) landing by him then frightens him
+    // (P:npcShunobonState spooked) with the achievement.
+    [Fact]
+    public void SlamBySpookableHatGhostScaresHim()
+    {
+        Run(data =>
+        {
+            data.persistentGameDataDictionary["npcShunobonState"] = "1";
+            DataSingleton.unlockedSkillList.Add(DataSingleton.Kami.BROWN);
+        });
+        ShunobonScript ghost = null;
+        Hub(() => ghost = NpcScene.Shunobon(new Vector3(3f, 0f, 0f)));
+        Keyboard.current[Key.D].Press();
+        Assert.True(GameScene.RunUntil(() => !NpcScene.Get<GameObject>(ghost, "spookedTriggerObj").activeSelf, 120));
+        GameScene.Release(Key.D);
+        Assert.True(GameScene.RunUntil(() => NpcScene.Get<bool>(ghost, "canBeSpooked"), 60));
+        GameScene.Press(Key.Space);
+        GameScene.Release(Key.Space, 20);
+        Keyboard.current[Key.S].Press();
+        GameScene.Press(Key.Space);
+        GameScene.Release(Key.Space);
+        Assert.True(GameScene.RunUntil(() => P("npcShunobonState") == "2", 120));
+        Keyboard.current[Key.S].Release();
+        Assert.Equal("1", P("ACHIEVEMENT_SCARE"));
+        Assert.False(NpcScene.Get<bool>(ghost, "canBeSpooked"));
+        Assert.DoesNotContain("Exception", GameScene.Log);
+    }
+
+    // J12 the moon rabbit falls only to jade: once the player is hurt, the basic attack throws a
+    // jade projectile (JADE) whose touch fells him (P:npcMoonRabbitState post_achievement, with
+    // the achievement); his last words close by themselves and the moon shows.
+    [Fact]
+    public void JadeProjectileFellsMoonRabbit()
+    {
+        Run(data =>
+        {
+            data.persistentGameDataDictionary["npcMoonRabbitState"] = "1";
+            DataSingleton.unlockedSkillList.Add(DataSingleton.Kami.JADE);
+        });
+        MoonRabbitScript rabbit = null;
+        Hub(() => rabbit = NpcScene.MoonRabbit(new Vector3(4f, 0f, 0f)));
+        // A hit taken in the hub (as from any of its dangers) readies the jade.
+        s_Player.TakeHit(1, -1, HitEffectsScript.HitEffect.None);
+        Assert.True(GameScene.RunUntil(() => s_Player.StateMachine.CurrentState == s_Player.HurtState, 10));
+        Assert.True(GameScene.RunUntil(() => s_Player.StateMachine.CurrentState == s_Player.IdleState, 120));
+        GameScene.Press(Key.J);
+        GameScene.Release(Key.J);
+        Assert.True(GameScene.RunUntil(() => P("npcMoonRabbitState") == "2", 120));
+        Assert.Equal("1", P("ACHIEVEMENT_RABBIT"));
+        var text = NpcScene.Get<TMPro.TMP_Text>(rabbit, "targetDialogueTextToChange");
+        Assert.True(GameScene.RunUntil(() => text.text == "The moon... calls me home.", 120));
+        var moon = NpcScene.Get<FadeTextScript>(rabbit, "moonSprite");
+        Assert.True(GameScene.RunUntil(() => moon.gameObject.activeSelf, 300));
+        Assert.DoesNotContain("Exception", GameScene.Log);
+    }
+
+    // J12 the busy runner: standing past the end of his run, the player strikes him each time he
+    // comes to turn; every hit speeds him up (a stack) and sends him off the player's way, and
+    // enough stacks before he can run into the player make him fall, saved as his exercise.
+    [Fact]
+    public void HitsAtTheTurnSpeedRunnerUpUntilHeFalls()
+    {
+        Run(data => data.persistentGameDataDictionary["npcIsogashiState"] = "1");
+        IsogashiScript runner = null;
+        Hub(() => runner = NpcScene.Runner(new Vector3(-3f, 0f, 0f), "{\"runMinAndMaxX\":{\"x\":-6,\"y\":-0.5},\"stacksToFall\":3}"));
+        int health = s_Player.PlayerHealth.PlayerCurrentHealth, most = 0;
+        for (int i = 0; i < 12 && P("npcIsogashiState") == "1"; i++)
+        {
+            // Back to the spot past his turn (each swing steps forward), facing his way.
+            if (s_Player.transform.position.x < 0.6f)
+            {
+                Keyboard.current[Key.D].Press();
+                Assert.True(GameScene.RunUntil(() => s_Player.transform.position.x >= 0.8f, 60));
+                GameScene.Release(Key.D, 10);
+                GameScene.Press(Key.A);
+                GameScene.Release(Key.A, 10);
+            }
+            Assert.True(GameScene.RunUntil(() => runner.FacingDirection == 1
+                && runner.transform.position.x >= -1.1f - Mathf.Abs(runner.GetComponent<Rigidbody2D>().velocity.x) * 0.06f, 240));
+            GameScene.Press(Key.J);
+            GameScene.Release(Key.J, 20);
+            most = Mathf.Max(most, runner.CurrentStacks);
+        }
+        Assert.Equal("3", P("npcIsogashiState"));
+        Assert.Equal("1", P("ACHIEVEMENT_RUNNER"));
+        Assert.Equal(2, most);
+        Assert.Equal(health, s_Player.PlayerHealth.PlayerCurrentHealth);
+        Assert.Equal(Vector2.zero, runner.GetComponent<Rigidbody2D>().velocity);
+        Assert.DoesNotContain("Exception", GameScene.Log);
+    }
+
+    // J12 the lion statues: the sword only makes the lone right statue flinch; the spear's thrust
+    // (BLUE) pushes it along to its mate, and the pair reunited (P:npcLionStatuesState together)
+    // gives the achievement and starts their emoji talk.
+    [Fact]
+    public void SpearPushesLionStatueBackToItsMate()
+    {
+        Run(data =>
+        {
+            data.persistentGameDataDictionary["npcLionStatuesState"] = "1";
+            DataSingleton.unlockedSkillList.Add(DataSingleton.Kami.BLUE);
+        });
+        StatuesParentScript statues = null;
+        Hub(() => statues = NpcScene.Statues(-6f));
+        var right = NpcScene.Get<StatuesSingleScript[]>(statues, "statuesSingle")[1];
+        float apart = right.transform.position.x;
+        Keyboard.current[Key.A].Press();
+        Assert.True(GameScene.RunUntil(() => s_Player.transform.position.x <= apart + 1.6f, 120));
+        GameScene.Release(Key.A);
+        Assert.True(GameScene.RunUntil(() => s_Player.StateMachine.CurrentState == s_Player.IdleState, 60));
+        GameScene.Press(Key.J);
+        GameScene.Release(Key.J, 30);
+        Assert.True(right.HasTakenHit);
+        Assert.Equal(apart, right.transform.position.x);
+
+        Keyboard.current[Key.S].Press();
+        Engine.Run(5);
+        GameScene.Press(Key.J);
+        GameScene.Release(Key.J);
+        Keyboard.current[Key.S].Release();
+        Assert.True(GameScene.RunUntil(() => P("npcLionStatuesState") == "2", 120));
+        Assert.Equal(statues.pushLimitLeft.position.x, right.transform.position.x);
+        Assert.Equal("1", P("ACHIEVEMENT_STATUES"));
+        Assert.True(GameScene.RunUntil(() => NpcScene.Get<SpriteRenderer>(right, "emojiSpriteRenderer").gameObject.activeSelf, 60));
+        Assert.DoesNotContain("Exception", GameScene.Log);
+    }
+
+    // J12 the vengeful spirit surges by the player and strikes; a dodge roll through its strike
+    // readies the red scythe, whose hit on it starts the execution; the execution's blow frees
+    // it (P:npcVengefulSpiritState ascended) with its achievement.
+    [Fact]
+    public void DodgedSpiritStrikeReadiesScytheWhoseExecutionFreesIt()
+    {
+        Run(data =>
+        {
+            data.persistentGameDataDictionary["npcVengefulSpiritState"] = "1";
+            DataSingleton.unlockedSkillList.Add(DataSingleton.Kami.RED);
+        });
+        VengefulSpiritScript spirit = null;
+        Hub(() => spirit = NpcScene.VengefulSpirit(new Vector3(2.5f, 0f, 0f),
+            "{\"lookingTimeToAttack\":1,\"playerInRangeTimeToSurge\":0.2,\"delayToSurgeAfterDisappear\":0.2}"));
+        int health = s_Player.PlayerHealth.PlayerCurrentHealth;
+        Keyboard.current[Key.D].Press();
+        Assert.True(GameScene.RunUntil(() => s_Player.transform.position.x >= 1.6f, 120));
+        GameScene.Release(Key.D);
+        Assert.True(GameScene.RunUntil(() => NpcScene.Get<bool>(spirit, "isAttacking"), 240));
+        Engine.Run(26);
+        GameScene.Press(Key.K);
+        GameScene.Release(Key.K);
+        Assert.True(GameScene.RunUntil(() => s_Player.PlayerHasScytheReady, 60));
+        Assert.Equal(health, s_Player.PlayerHealth.PlayerCurrentHealth);
+        Assert.True(GameScene.RunUntil(() => s_Player.StateMachine.CurrentState == s_Player.IdleState, 60));
+        // Back within the scythe's reach, facing the spirit.
+        Keyboard.current[Key.A].Press();
+        Assert.True(GameScene.RunUntil(() => s_Player.transform.position.x <= spirit.transform.position.x + 1.2f, 120));
+        GameScene.Release(Key.A);
+        GameScene.Press(Key.J);
+        GameScene.Release(Key.J);
+        Assert.Equal(s_Player.ScytheState, s_Player.StateMachine.CurrentState);
+        // The execution freezes time; its blow comes once the freeze (30 s) has run out.
+        Assert.True(GameScene.RunUntil(() => BossRedExecutionMarkScript.currentExecutionState == BossRedExecutionMarkScript.RedExecutionMarkState.bossIsBeingExecuted, 30));
+        Assert.False(GameMaster.GameplayInputsAreActive);
+        Assert.True(GameScene.RunUntil(() => P("npcVengefulSpiritState") == "2", 60 * 32));
+        Assert.Equal("1", P("ACHIEVEMENT_GRUDGE"));
+        Assert.True(NpcScene.Get<GameObject>(spirit, "deathParticles").activeSelf);
+        Assert.True(GameMaster.GameplayInputsAreActive);
+        Assert.DoesNotContain("Exception", GameScene.Log);
+    }
+
+    // J12 the pillar man, summoned before the orange kami fell (saved annoyed), is peaceful once
+    // it has fallen; talking his peaceful talk through gives his achievement, saved as 3.
+    [Fact]
+    public void PillarManAtPeaceAfterOrangeKamiGivesAchievement()
+    {
+        Run(data =>
+        {
+            data.persistentGameDataDictionary["npcPillarmanState"] = "1";
+            DataSingleton.defeatedKamiList.Add(DataSingleton.Kami.ORANGE);
+        });
+        PillarManScript pillarMan = null;
+        Hub(() => pillarMan = NpcScene.Npc<PillarManScript>(new Vector3(1f, 1f, 0f), new[] { "NPC_LADY_AFTER", "NPC_PILLARMAN_PEACEFUL" }, npc =>
+        {
+            Scenes.Set(npc, "spriteRenderer", Scenes.Make<SpriteRenderer>("Sprite", Scenes.Make<Transform>("Body", npc.transform)));
+            Scenes.Set(npc, "alternateLocations", new Vector4[1]);
+            foreach (var field in new[] { "alternateLocationsTriggerOffsets", "alternateLocationsDialogueInput", "alternateLocationsDialogueBox" })
+                Scenes.Set(npc, field, new Vector2[1]);
+            Scenes.Set(npc, "alternateLocationsLayer", new[] { "Default" });
+        }));
+        Assert.True(GameScene.RunUntil(() => InputHandler.CurrentInteractive == (IInteractive)pillarMan, 60));
+        GameScene.Press(Key.E);
+        GameScene.Release(Key.E);
+        var text = NpcScene.Get<TMPro.TMP_Text>(pillarMan, "targetDialogueTextToChange");
+        Assert.Equal("Fine, the orange one is gone.", text.text);
+        Advance(pillarMan);
+        Advance(pillarMan);
+        Engine.Run(2);
+        Assert.Equal("3", P("npcPillarmanState"));
+        Assert.Equal("1", P("ACHIEVEMENT_PILLARMAN"));
         Assert.DoesNotContain("Exception", GameScene.Log);
     }
 

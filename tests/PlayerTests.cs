@@ -184,7 +184,6 @@ public class PlayerTests
     {
         On<PlayerScytheVfxScript>(data.vFXplayerScytheSkillObj);
         On<PlayerSpearVfxScript>(data.vFXplayerSpearSkillObj);
-        On<PlayerGreenSkillScript>(data.playerRegenerationData.regenerationObj, typeof(BoxCollider2D));
         On<PlayerBowProjectileScript>(data.playerBowData.bowProjectile, typeof(Rigidbody2D), typeof(BoxCollider2D)).GetComponent<BoxCollider2D>().isTrigger = true;
         var jade = On<PlayerJadeProjectileScript>(data.playerRetaliationData.retaliateProjectileObj, typeof(Rigidbody2D));
         Scenes.Set(jade, "rb", jade.GetComponent<Rigidbody2D>());

@@ -17,6 +17,7 @@
 // - "ints" (optional): {"introModifier":1}: the state is only entered (by its bool) while these
 //   integer parameters hold these values (a trigger's state too); SetInteger moves between such
 //   states of one bool.
+// - "bools" (optional): {"teleportExplosion":true}: likewise, while these bool parameters hold these values.
 // - "from" (optional): the state's trigger only takes it from the state of that name (a
 //   transition from one state), so one trigger can lead on from a state and start elsewhere.
 // - "active" (optional): [{"path":"Hitbox","from":0.1,"to":0.2}]: the child object of that name
@@ -43,6 +44,7 @@ namespace UnityEngine
             public List<Event> events = new List<Event>();
             public List<Active> active;
             public Dictionary<string, int> ints;
+            public Dictionary<string, bool> bools;
             public string from;
             internal int Hash => Animator.Hash(name);
         }
@@ -110,6 +112,7 @@ namespace UnityEngine
         bool IntsMatch(RuntimeAnimatorController.State s)
         {
             if (s.ints != null) foreach (var kv in s.ints) if (GetInteger(kv.Key) != kv.Value) return false;
+            if (s.bools != null) foreach (var kv in s.bools) if (GetBool(kv.Key) != kv.Value) return false;
             return true;
         }
         // A trigger is consumed at once by the state it enters, so there is none left to reset.
@@ -202,7 +205,11 @@ namespace UnityEngine
         static void Call(MonoBehaviour mb, RuntimeAnimatorController.Event e)
         {
             if (!mb) return;
-            var m = Engine.FindMethod(mb.GetType(), e.function, 1) ?? Engine.FindMethod(mb.GetType(), e.function, 0);
+            // An event passes an int, float or string; an overload taking another type gives way
+            // to the one without.
+            var m = Engine.FindMethod(mb.GetType(), e.function, 1);
+            var pt = m?.GetParameters()[0].ParameterType;
+            if (pt != typeof(int) && pt != typeof(float) && pt != typeof(string)) m = Engine.FindMethod(mb.GetType(), e.function, 0) ?? m;
             if (m == null) return;
             var ps = m.GetParameters();
             object arg = ps.Length == 0 ? null : ps[0].ParameterType == typeof(int) ? e.intParameter

@@ -1,10 +1,11 @@
 // Stand-in for the engine's ParticleSystem: no particles are simulated. Play and Stop keep the
 // playing state, and the module structs (as in the engine) write their values through to the
-// system they came from.
+// system they came from. As in the engine, a ParticleSystem comes with its renderer.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
+    [RequireComponent(typeof(ParticleSystemRenderer))]
     public sealed class ParticleSystem : Component
     {
         bool m_Playing;
