@@ -363,4 +363,48 @@ public static class GameScene
         }
         return done();
     }
+
+    // The intro besides the hub's cutscene player: the haiku (a button after its lines ends it,
+    // wired to the cutscene's end), the black panel after the second clip (wired the same way),
+    // the statue's kami eyes, knot fires (their flame goes out on the fade of Data/Animators/KnotFire.json) and
+    // camera, and the clap's particles.
+    public static void BuildIntro(Player player)
+    {
+        var video = UnityEngine.Object.FindObjectOfType<VideoPlayerScript>(true);
+        var haiku = Blank(((GameObject)Get(video, "haikuObj")).AddComponent<HaikuScreenScript>());
+        foreach (var f in new[] { "haikuText1", "haikuText2", "haikuText3" })
+            Scenes.Set(haiku, f, Scenes.Make<TMPro.TextMeshProUGUI>(f, haiku.transform));
+        Scenes.Set(haiku, "gameMaster", UnityEngine.Object.FindObjectOfType<GameMaster>());
+        var indicator = (GameObject)Get(haiku, "inputIndicatorObj");
+        indicator.SetActive(false);
+        indicator.AddComponent<AnyButtonEventScript>().anyButtonEvent.AddListener(haiku.HaikuButtonPressed);
+        haiku.transitionToHubSceneEvent.AddListener(video.FinishCutscene);
+        var panel = ((GameObject)Get(video, "skipBlackPanel")).AddComponent<CallEventScript>();
+        Scenes.Set(panel, "delayedEventDelay", 0.5f);
+        panel.delayedEvent.AddListener(video.FinishCutscene);
+
+        var statue = UnityEngine.Object.FindObjectOfType<StatueIntroCameraScript>();
+        var statueCam = (GameObject)Get(statue, "defaultStatueCamera");
+        var vcam = statueCam.AddComponent<CinemachineVirtualCamera>();
+        vcam.Follow = player.playerCameraFollowTransform;
+        statueCam.AddComponent<CinemachineBasicMultiChannelPerlin>();
+        Scenes.Set(statueCam.AddComponent<VirtualCameraScript>(), "cinemachineVirtualCamera", vcam);
+        var eyes = new FadeTextScript[10];
+        var fires = new GameObject[10];
+        for (int i = 0; i < 10; i++)
+        {
+            eyes[i] = Scenes.Inactive(Fade("KamiEyes" + i, statue.transform));
+            var fire = Scenes.Make<Animator>("KnotFire" + i, statue.transform);
+            Scenes.Make<Transform>("Flame", fire.transform);
+            fire.runtimeAnimatorController = Controller("KnotFire");
+            fires[i] = fire.gameObject;
+        }
+        Scenes.Set(statue, "kamiEyesLights", eyes);
+        Scenes.Set(statue, "kamiEyesLightOrderArray", new[] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9 });
+        Scenes.Set(statue, "knotFires", fires);
+        Blank(player.playerData.clapParticlesObj.AddComponent<PlayerClapParticlesScript>());
+    }
+
+    public static object Get(object target, string field) =>
+        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
 }

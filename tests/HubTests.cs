@@ -24,47 +24,8 @@ public class HubTests
         return player;
     }
 
-    static object Get(object target, string field) =>
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
 
-    // What the intro needs besides the hub's cutscene player: the haiku (a button after its three
-    // lines ends it, wired to the cutscene's end), the black panel after the second clip (wired
-    // the same way), the statue's kami eyes and knot fires, its camera, and the clap's particles.
-    static void BuildIntro(Player player)
-    {
-        var video = UnityEngine.Object.FindObjectOfType<VideoPlayerScript>(true);
-        var haiku = GameScene.Blank(((GameObject)Get(video, "haikuObj")).AddComponent<HaikuScreenScript>());
-        foreach (var f in new[] { "haikuText1", "haikuText2", "haikuText3" })
-            Scenes.Set(haiku, f, Scenes.Make<TMPro.TextMeshProUGUI>(f, haiku.transform));
-        Scenes.Set(haiku, "gameMaster", UnityEngine.Object.FindObjectOfType<GameMaster>());
-        var indicator = (GameObject)Get(haiku, "inputIndicatorObj");
-        indicator.SetActive(false);
-        indicator.AddComponent<AnyButtonEventScript>().anyButtonEvent.AddListener(haiku.HaikuButtonPressed);
-        haiku.transitionToHubSceneEvent.AddListener(video.FinishCutscene);
-        var panel = ((GameObject)Get(video, "skipBlackPanel")).AddComponent<CallEventScript>();
-        Scenes.Set(panel, "delayedEventDelay", 0.5f);
-        panel.delayedEvent.AddListener(video.FinishCutscene);
-
-        var statue = UnityEngine.Object.FindObjectOfType<StatueIntroCameraScript>();
-        var statueCam = (GameObject)Get(statue, "defaultStatueCamera");
-        var vcam = statueCam.AddComponent<CinemachineVirtualCamera>();
-        vcam.Follow = player.playerCameraFollowTransform;
-        statueCam.AddComponent<CinemachineBasicMultiChannelPerlin>();
-        Scenes.Set(statueCam.AddComponent<VirtualCameraScript>(), "cinemachineVirtualCamera", vcam);
-        var eyes = new FadeTextScript[10];
-        var fires = new GameObject[10];
-        for (int i = 0; i < 10; i++)
-        {
-            eyes[i] = Scenes.Inactive(GameScene.Fade("KamiEyes" + i, statue.transform));
-            fires[i] = Scenes.Make<Animator>("KnotFire" + i, statue.transform).gameObject;
-        }
-        Scenes.Set(statue, "kamiEyesLights", eyes);
-        Scenes.Set(statue, "kamiEyesLightOrderArray", new[] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9 });
-        Scenes.Set(statue, "knotFires", fires);
-        GameScene.Blank(player.playerData.clapParticlesObj.AddComponent<PlayerClapParticlesScript>());
-    }
-
-    static bool EyesLit(StatueIntroCameraScript statue) => Array.TrueForAll((FadeTextScript[])Get(statue, "kamiEyesLights"), e => e.gameObject.activeSelf);
+    static bool EyesLit(StatueIntroCameraScript statue) => Array.TrueForAll((FadeTextScript[])GameScene.Get(statue, "kamiEyesLights"), e => e.gameObject.activeSelf);
 
     static bool Playing(string clip) => UnityEngine.Object.FindObjectOfType<UnityEngine.Video.VideoPlayer>() is var v && v != null && v.isPlaying && v.url.EndsWith(clip);
 
@@ -98,17 +59,17 @@ public class HubTests
         // statue and skipIntro is saved.
         GameScene.Reset();
         GameScene.StartRun();
-        player = LoadHub(BuildIntro);
+        player = LoadHub(GameScene.BuildIntro);
         Assert.True(GameScene.RunUntil(() => Playing("Start Cutscene_v2.mp4"), 60));
         Assert.Equal(player.IntroState, player.StateMachine.CurrentState);
         var haiku = UnityEngine.Object.FindObjectOfType<HaikuScreenScript>(true);
         Assert.True(GameScene.RunUntil(() => haiku.isActiveAndEnabled, 120));
-        Assert.True(GameScene.RunUntil(() => ((GameObject)Get(haiku, "inputIndicatorObj")).activeSelf, 600));
+        Assert.True(GameScene.RunUntil(() => ((GameObject)GameScene.Get(haiku, "inputIndicatorObj")).activeSelf, 600));
         Engine.Run(10);
         GameScene.Press(Key.E, 2);
         GameScene.Release(Key.E);
         var statue = UnityEngine.Object.FindObjectOfType<StatueIntroCameraScript>();
-        Assert.True(GameScene.RunUntil(() => (bool)Get(statue, "isWaitingForClap"), 300));
+        Assert.True(GameScene.RunUntil(() => (bool)GameScene.Get(statue, "isWaitingForClap"), 300));
         Assert.Equal(Vector3.zero, player.transform.position);
         Engine.Run(30);
         Keyboard.current[Key.J].Press();
@@ -138,7 +99,7 @@ public class HubTests
         Assert.Equal("6", GameMaster.gameMasterStaticRef.GameData.currentGameDataDictionary["savePointIndex"]);
         Assert.Contains(DataSingleton.Kami.RED, DataSingleton.unlockedSkillList);
         Assert.Null(UnityEngine.Object.FindObjectOfType<FloatingHeadScript>());
-        Assert.True(((GameObject)Get(UnityEngine.Object.FindObjectOfType<HubLoadManagerScript>(), "difficultyWarningObj")).activeSelf);
+        Assert.True(((GameObject)GameScene.Get(UnityEngine.Object.FindObjectOfType<HubLoadManagerScript>(), "difficultyWarningObj")).activeSelf);
         GameScene.Press(Key.E, 2);
         GameScene.Release(Key.E);
         Assert.True(GameScene.RunUntil(() => player.StateMachine.CurrentState == player.IdleState, 60));
