@@ -64,8 +64,8 @@ public static class FightsBScene
         return go;
     }
 
-    /// <summary>Kami - Brown: the boss with the seismic impact (its anticipation and the hit that
-    /// rises under the player), the super slam's track indicator, and prefabs for the pushing
+    /// <summary>Kami - Brown: the boss with the seismic impact (its anticipation and the shockwave
+    /// that rises from the whole floor), the super slam's track indicator, and prefabs for the pushing
     /// stones, monoliths, slam rocks, pillars and rage blast.</summary>
     public static BossBrown BuildBrown()
     {
@@ -141,7 +141,8 @@ public static class FightsBScene
 
     /// <summary>Kami - Green: the frog summoner (no body to hit) with its cameras, its buff effects
     /// and the static beetle, and the prefabs it summons from: the roots, the minions (inactive,
-    /// as their roots bring them in) with their hitboxes, the vine whip and the broken parts.</summary>
+    /// as their roots bring them in) with their hitboxes, the big beetle, the vine whip and the
+    /// broken parts.</summary>
     public static BossGreen BuildGreen()
     {
         Arena();
@@ -217,10 +218,10 @@ public static class FightsBScene
         return go;
     }
 
-    /// <summary>Kami - Yellow (left side): the fight manager with its banners and the three relics the
+    /// <summary>Kami - Yellow (either side): the fight manager with its banners and the three relics the
     /// player picks from (mirror, sword, jewels: trigger, light, prompt), the boss rising from below
-    /// with its body and head, the mirror (laser, radiate, afterimage) around it, the sword and the
-    /// jewels, and the prefabs of the blink's dash mark, the homing shot and the mandala bombs.</summary>
+    /// with its body and turning head, the mirror (laser, radiate lasers, afterimage) around it, the
+    /// flying sword and the three orbiting jewels, and the prefabs of the blink's dash mark, the homing shot and the mandala bombs.</summary>
     public static BossYellow BuildYellow()
     {
         var player = Arena(-9f, 9f);
@@ -390,6 +391,16 @@ public static class FightsBScene
         kb[Key.A].Release();
         kb[Key.D].Release();
         if (Mathf.Abs(dx) < distance) kb[dx > 0 ? Key.A : Key.D].Press();
+        return state();
+    };
+
+    /// <summary>Wraps a Watch state: each frame the player first runs to <paramref name="x"/> and stays there.</summary>
+    public static Func<object> Holding(float x, Func<object> state) => () =>
+    {
+        float dx = x - GameMaster.playerStaticRef.transform.position.x;
+        Keyboard.current[Key.A].Release();
+        Keyboard.current[Key.D].Release();
+        if (Mathf.Abs(dx) > 0.5f) Keyboard.current[dx > 0 ? Key.D : Key.A].Press();
         return state();
     };
 

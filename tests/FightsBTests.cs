@@ -1,5 +1,7 @@
 // J7 boss fights of Blue, Brown, Pink, Green and Yellow: each fight from its intro through the
-// attacks the boss picks, hits both ways, to the death, the saved victory, the energy ball and the hub.
+// attacks the boss picks, hits both ways, to the death, the saved victory, the energy ball and the hub;
+// then, per boss, the attacks and summons that only higher levels (or other relics, the other arena
+// side) unlock.
 using UnityEngine;
 using Xunit;
 
@@ -150,6 +152,32 @@ public class FightsBTests
     }
 
     [Fact]
+    public void PinkWalkingCatAndTigerAtLevel10()
+    {
+        FightsAScene.StartFight("Kami - Pink", 10, () => FightsBScene.BuildPink());
+        var pink = Object.FindObjectOfType<BossPink>();
+        var player = GameMaster.playerStaticRef;
+        Assert.True(GameScene.RunUntil(() => GameMaster.GameplayInputsAreActive, 600), GameScene.Log);
+        Assert.True(FightsBScene.PlayerHits(pink, () => BossBarScript.BossCurrentHP), GameScene.Log);
+        // Risen from her fake death she sends a cat walking across the arena; while it walks she
+        // drops out of sight and the cat turns into the tiger, which leaps over the player (standing
+        // mid-arena).
+        BossPinkBasicBulletScript cat = null;
+        var arc = new System.Collections.Generic.List<Vector3>();
+        var seen = FightsAScene.Watch(FightsBScene.Holding(0f, () =>
+        {
+            if (pink.BossPinkSM.CurrentState == pink.BossPinkAttackTiger) arc.Add(cat.transform.position);
+            else cat = pink.CatReference ?? cat;
+            return pink.BossPinkSM.CurrentState;
+        }), s => s.Contains("BossPinkAttackTiger") && s[s.Count - 1] != "BossPinkAttackTiger", 60 * 30);
+        Assert.True(cat != null && seen.Contains("BossPinkAttackTiger"), string.Join(",", seen) + GameScene.Log);
+        float x = player.transform.position.x;
+        Assert.True(arc.Exists(p => p.x < x) && arc.Exists(p => p.x > x) && arc.Exists(p => p.y > arc[0].y + 0.8f), string.Join(" ", arc));
+        Assert.True(pink.BossPinkSM.CurrentState != pink.BossPinkDeathState && GameMaster.IsFightingBoss);
+        Assert.DoesNotContain("Exception", GameScene.Log);
+    }
+
+    [Fact]
     public void GreenFight()
     {
         FightsAScene.StartFight("Kami - Green", 4, () => FightsBScene.BuildGreen());
@@ -246,7 +274,7 @@ public class FightsBTests
     [Fact]
     public void YellowJewelsAtLevel2()
     {
-        FightsAScene.StartFight("Kami - Yellow", 2, () => FightsBScene.BuildYellow());
+        FightsAScene.StartFight("Kami - Yellow", 2, () => FightsBScene.BuildYellow(), menu => menu.SetYellowArenaSideLeft());
         var yellow = Object.FindObjectOfType<BossYellow>();
         var player = GameMaster.playerStaticRef;
         Assert.True(GameScene.RunUntil(() => GameMaster.GameplayInputsAreActive, 300), GameScene.Log);
@@ -268,7 +296,7 @@ public class FightsBTests
     [Fact]
     public void YellowFight()
     {
-        FightsAScene.StartFight("Kami - Yellow", 3, () => FightsBScene.BuildYellow());
+        FightsAScene.StartFight("Kami - Yellow", 3, () => FightsBScene.BuildYellow(), menu => menu.SetYellowArenaSideLeft());
         var yellow = Object.FindObjectOfType<BossYellow>();
         Assert.True(yellow != null, GameScene.Log);
         var player = GameMaster.playerStaticRef;

@@ -17,6 +17,7 @@
 // - "ints" (optional): {"introModifier":1}: the state is only entered (by its bool) while these
 //   integer parameters hold these values (a trigger's state too); SetInteger moves between such
 //   states of one bool.
+//   A state with "ints" and neither bool nor trigger is entered when SetInteger makes them hold.
 // - "bools" (optional): {"teleportExplosion":true}: likewise, while these bool parameters hold these values.
 // - "from" (optional): the state's trigger only takes it from the state of that name (a
 //   transition from one state), so one trigger can lead on from a state and start elsewhere.
@@ -108,6 +109,8 @@ namespace UnityEngine
             var cur = m_State;
             if (cur?.ints != null && cur.boolName != null && cur.ints.TryGetValue(name, out var v) && v != value)
                 Enter(m_Controller.Find(x => x.boolName == cur.boolName && x.ints != null && IntsMatch(x)), 0f);
+            else if (!(cur?.ints != null && cur.ints.TryGetValue(name, out var w) && w == value))
+                Enter(m_Controller?.Find(x => x.boolName == null && x.trigger == null && x.ints != null && x.ints.ContainsKey(name) && IntsMatch(x)), 0f);
         }
         bool IntsMatch(RuntimeAnimatorController.State s)
         {
