@@ -1,5 +1,6 @@
 // Stand-in for the engine's animation: Animator, AnimatorStateInfo, RuntimeAnimatorController.
-// An Animator keeps its parameters. With a controller it also plays states and sends their
+// An Animator keeps its parameters while enabled; enabling it again (its GameObject activated or
+// enabled = true) restarts it: parameters cleared, back to the default state. With a controller it also plays states and sends their
 // animation events. The controller is made from a per-animator data file in plain JSON:
 //   {"states":[
 //     {"name":"idle","bool":"idle","trigger":null,"length":0.5,"loop":true,"next":null,
@@ -93,6 +94,15 @@ namespace UnityEngine
         {
             get => m_Controller;
             set { m_Controller = value; m_State = null; if (value != null && value.m_States.Count > 0) Enter(value.m_States[0], 0f); }
+        }
+
+        // The engine's default (keepAnimatorStateOnDisable off): re-enabled, the Animator starts over.
+        internal void Restart()
+        {
+            m_Bools.Clear();
+            m_Ints.Clear();
+            if (m_State != null) SetActives(m_State, -1f);
+            runtimeAnimatorController = m_Controller;
         }
 
         public bool GetBool(string name) => m_Bools.TryGetValue(name, out var v) && v;

@@ -285,6 +285,7 @@ namespace UnityEngine
         {
             if (b.m_Enabled == value) return;
             b.m_Enabled = value;
+            if (value && b is Animator animator && s_Suspend == 0 && animator.m_GameObject.activeInHierarchy) animator.Restart();
             if (!(b is MonoBehaviour mb) || mb.m_Destroyed || !mb.m_Awoken || s_Suspend > 0 || !mb.m_GameObject.activeInHierarchy) return;
             if (value) Wake(mb); else Sleep(mb);
         }
@@ -301,7 +302,17 @@ namespace UnityEngine
         {
             if (go.m_Destroyed || go.activeInHierarchy == wasActive) return;
             if (wasActive) Deactivate(go);
-            else if (s_Suspend == 0) Activate(go);
+            else if (s_Suspend == 0) { RestartAnimators(go); Activate(go); }
+        }
+
+        // An Animator enabled again starts over, before the scripts of the activated objects wake
+        // (so what their Awake/OnEnable sets on it holds).
+        static void RestartAnimators(GameObject go)
+        {
+            if (!go.activeInHierarchy) return;
+            foreach (var c in go.m_Components.ToArray())
+                if (c is Animator animator && animator.m_Enabled && !animator.m_Destroyed) animator.Restart();
+            foreach (var ch in go.m_Transform.m_Children.ToArray()) RestartAnimators(ch.gameObject);
         }
 
         static void Activate(GameObject go)
