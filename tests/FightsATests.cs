@@ -101,6 +101,8 @@ public class FightsATests
             return s.Contains("BossRedAttack10") && s.Last() == "BossRedHubState";
         }, 60 * 80);
         output.WriteLine(string.Join(" ", seen));
+        // The rotations attack stays locked until a double slash's second dash.
+        Assert.Contains("BossRedAttack4", seen);
         Assert.True(redder);
         // Souls still drifting when the count is reached rise with it and count too.
         Assert.True(first.LostSoulsCount >= first.LostSoulsCountToActivate);

@@ -89,6 +89,7 @@ public static class FightsBScene
         data.rageBlastObj = Animated<BossBrownRageBlast>("RageBlast", "BossBrownEffect");
         data.superSlamPillarObj = FightsAScene.Prefab<BossBrownSlamPillarScript>("SlamPillar");
         data.diveAfterimageObj = FightsAScene.Prefab<BossBrownDiveAfterimage>("DiveAfterimage");
+        data.diveEffectsLoop = FightsAScene.Prefab<ReturnToBossBrownPoolScript>("DiveEffectsLoop");
         brown.bossBrownData = data;
         // The seismic impact's shockwave rises from the whole floor, up to a jump's height.
         var seismic = Scenes.Inactive(Scenes.Make<BoxCollider2D>("SeismicImpactHit"));

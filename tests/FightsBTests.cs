@@ -96,6 +96,14 @@ public class FightsBTests
         Assert.Single(brown.ActivePushingStones);
         Assert.True(player.PlayerHealth.PlayerCurrentHealth < health);
 
+        // The hub reads the level at each choice: at level 10 the boss dives after the player and
+        // rises again, and climbs a monolith for the super slam, leaving both for other attacks.
+        DataSingleton.BossFightLevel = 10;
+        System.Func<System.Collections.Generic.List<string>, bool> leftBoth = s => s.Contains("BossBrownAttack6") && s.Contains("BossBrownAttack7")
+            && s[s.Count - 1].StartsWith("BossBrownAttack") && s[s.Count - 1] != "BossBrownAttack6" && s[s.Count - 1] != "BossBrownAttack7";
+        seen = FightsAScene.Watch(FightsBScene.KeepingAway(brown, 4.5f, () => brown.BossBrownSM.CurrentState), leftBoth, 60 * 40);
+        Assert.True(leftBoth(seen), string.Join(",", seen));
+
         Assert.True(FightsBScene.PlayerHits(brown, () => BossBarScript.BossCurrentHP), GameScene.Log);
         brown.TakeHit(BossBarScript.BossCurrentHP, 1, HitEffectsScript.HitEffect.Basic_Attack, null);
         Assert.True(GameScene.RunUntil(() => brown.BossBrownSM.CurrentState == brown.BossBrownDeathState, 10));

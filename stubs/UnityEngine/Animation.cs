@@ -15,6 +15,8 @@
 // - "events": at "time" (seconds into the state) "function" is called on every MonoBehaviour of
 //   the Animator's GameObject, with intParameter, floatParameter or stringParameter when the
 //   method takes an int, float or string. Time runs at Time.deltaTime x speed, after Update.
+//   An event with "next" and "bool" instead of "function" is a transition at that time: when
+//   that bool parameter is true, the state goes on to the state named "next".
 // - "ints" (optional): {"introModifier":1}: the state is only entered (by its bool) while these
 //   integer parameters hold these values (a trigger's state too); SetInteger moves between such
 //   states of one bool.
@@ -54,7 +56,8 @@ namespace UnityEngine
         {
             public float time, floatParameter;
             public int intParameter;
-            public string function, stringParameter;
+            public string function, stringParameter, next;
+            [JsonPropertyName("bool")] public string boolName;
         }
         internal class Active { public string path; public float from, to; }
         class Data { public List<State> states = new List<State>(); }
@@ -209,7 +212,8 @@ namespace UnityEngine
             foreach (var e in s.events.ToArray())
             {
                 if (e.time < from || e.time > to || (!end && e.time == to)) continue;
-                foreach (var mb in GetComponents<MonoBehaviour>()) Call(mb, e);
+                if (e.next != null) { if (GetBool(e.boolName)) Enter(m_Controller.Find(x => x.name == e.next), 0f); }
+                else foreach (var mb in GetComponents<MonoBehaviour>()) Call(mb, e);
                 if (m_Entries != entries || !this) return false;
             }
             return true;
