@@ -732,6 +732,7 @@ public class Player : MonoBehaviour, IDamageable
 
     private void Update()
     {
+        PlayerIsCurrentEnemyTarget = GameMaster.CurrentTargetForEnemiesList[0] == playerPositionVirtual.transform;
         StateMachine.CurrentState.LogicUpdate();
 
         // speedX and speedY only mirror the current velocity for display. Nothing in this class

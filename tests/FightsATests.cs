@@ -94,6 +94,13 @@ public class FightsATests
         Assert.True(GameScene.RunUntil(() => !soul.gameObject.activeSelf, 60));
         Assert.Equal(0, first.LostSoulsCount);
 
+        // While a decoy stands first in the enemies' targets the player is not their target.
+        var decoy = new GameObject("Decoy").transform;
+        GameMaster.CurrentTargetForEnemiesList.Insert(0, decoy);
+        Engine.Step();
+        Assert.False(GameMaster.playerStaticRef.PlayerIsCurrentEnemyTarget);
+        GameMaster.CurrentTargetForEnemiesList.Remove(decoy);
+
         bool redder = false;
         var seen = Watch(State, s =>
         {
@@ -101,7 +108,9 @@ public class FightsATests
             return s.Contains("BossRedAttack10") && s.Last() == "BossRedHubState";
         }, 60 * 80);
         output.WriteLine(string.Join(" ", seen));
-        // The rotations attack stays locked until a double slash's second dash.
+        // The grounded player, the target again, meets the phantom step; the rotations attack
+        // stays locked until a double slash's second dash.
+        Assert.Contains("BossRedAttack5", seen);
         Assert.Contains("BossRedAttack4", seen);
         Assert.True(redder);
         // Souls still drifting when the count is reached rise with it and count too.
