@@ -353,7 +353,11 @@ public class EndingsTests
             Assert.Equal("1", slot["playerIsBeingRevived"]);
             Assert.Equal("Revived", slot["npcFloatingHeadState"]);
             Assert.True(GameScene.RunUntil(() => Find("DeathRetries").activeSelf, 300), Log);
-            Assert.True(GameScene.RunUntil(() => Active == "Hub", 600), Log);
+            // The ring swaps to the new count (the last-chance line at zero) before the hub loads.
+            var number = Find("RetriesNumber").GetComponent<TMPro.TMP_Text>();
+            string shown = null;
+            Assert.True(GameScene.RunUntil(() => { if (number) shown = number.text; return Active == "Hub"; }, 600), Log);
+            Assert.Equal(death == 1 ? "1" : "Last chance", shown);
             Started();
             Assert.Equal(death == 1 ? "A first fall." : "2 falls.", RockLine());
         }

@@ -143,7 +143,8 @@ public static class GameScene
         // GREEN's companion, which the skills HUD reads once the skill is unlocked.
         var frog = PlayerData.playerRegenerationData.regenerationObj;
         frog.AddComponent<BoxCollider2D>();
-        Blank(frog.AddComponent<PlayerGreenSkillScript>());
+        frog.AddComponent<Animator>().runtimeAnimatorController = Controller("PlayerGreenSkill");
+        Scenes.Set(Blank(frog.AddComponent<PlayerGreenSkillScript>()), "animator", frog.GetComponent<Animator>());
 
         var go = new GameObject("Player") { tag = "PlayerTag", layer = PlayerLayer };
         go.transform.position = position;

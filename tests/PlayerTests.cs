@@ -231,6 +231,12 @@ public class PlayerTests
         Keyboard.current[Key.S].Release();
         Assert.Contains(player.CrouchState, seen);
         Assert.Equal(7, player.PlayerHealth.PlayerCurrentHealth);
+        // The frog comes back after its cooldown, and its animation readies the next heal.
+        player.TakeHit(1, 1, HitEffectsScript.HitEffect.None);
+        Assert.True(GameScene.RunUntil(() => player.greenSkillScript.HealIsReady, 60 * 20));
+        Keyboard.current[Key.S].Press();
+        Assert.True(GameScene.RunUntil(() => player.PlayerHealth.PlayerCurrentHealth == 7, 60 * 5));
+        Keyboard.current[Key.S].Release();
         Engine.Run(10);
 
         // RED scythe: a hit dodged in the roll readies the scythe; the next attack swings it.
