@@ -447,7 +447,7 @@ public class NpcTests
 
     // J13 the tutorial foe: its dodge pop-up shows from the start; dodging its three teleporting
     // attacks brings the drop from above, the attack pop-up in place of the dodge one, and its
-    // vulnerable time, in which the player's hits kill it.
+    // vulnerable time, after which it attacks again; in the next one the player's hits kill it.
     [Fact]
     public void TutorialEnemyTeachesDodgeThenAttack()
     {
@@ -464,16 +464,20 @@ public class NpcTests
         var anim = enemy.GetComponent<Animator>();
         Assert.True(dodge.gameObject.activeSelf);
 
-        for (int n = 0; n < 3; n++)
+        // Two combos in a row: the vulnerable time ends and the foe attacks again.
+        for (int combo = 0; combo < 2; combo++)
         {
-            Assert.True(GameScene.RunUntil(() => anim.GetBool("attack" + n), 240));
-            GameScene.Press(Key.K);
-            GameScene.Release(Key.K);
+            for (int n = 0; n < 3; n++)
+            {
+                Assert.True(GameScene.RunUntil(() => anim.GetBool("attack" + n) && (n == 0 || !anim.GetBool("attack" + (n - 1))), 480));
+                GameScene.Press(Key.K);
+                GameScene.Release(Key.K);
+            }
+            Assert.True(GameScene.RunUntil(() => attack.gameObject.activeSelf, 120));
+            Assert.False(enemy.PlayerWasHit);
+            Assert.True(GameScene.RunUntil(() => !dodge.gameObject.activeSelf, 120));
+            Assert.True(GameScene.RunUntil(() => anim.GetBool("vulnerable"), 120));
         }
-        Assert.True(GameScene.RunUntil(() => attack.gameObject.activeSelf, 120));
-        Assert.False(enemy.PlayerWasHit);
-        Assert.True(GameScene.RunUntil(() => !dodge.gameObject.activeSelf, 120));
-        Assert.True(GameScene.RunUntil(() => anim.GetBool("vulnerable"), 120));
 
         for (int i = 0; i < 6 && deaths == 0; i++)
         {

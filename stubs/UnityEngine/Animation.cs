@@ -7,7 +7,8 @@
 //      "events":[{"time":0.3,"function":"AnimationTrigger","intParameter":0,"floatParameter":0,"stringParameter":""}]}
 //   ]}
 // - "name": the state; Play(hash) finds it by the hash that GetCurrentAnimatorStateInfo gives.
-// - "bool": the state is entered when SetBool turns this parameter from false to true.
+// - "bool": the state is entered when SetBool turns this parameter from false to true. When the
+//   current state's own bool goes false, the first state whose bool is true is entered, if any.
 // - "trigger": the state is entered when SetTrigger sets this trigger (consumed at once; a
 //   trigger no state takes is dropped).
 // - "length" (seconds) and "loop": at the end the state starts again, or goes to "next" (a state
@@ -114,6 +115,7 @@ namespace UnityEngine
             bool was = GetBool(name);
             m_Bools[name] = value;
             if (value && !was) Enter(m_Controller?.Find(s => s.boolName == name && IntsMatch(s)), 0f);
+            else if (!value && m_State?.boolName == name) Enter(m_Controller.Find(s => s.boolName != null && GetBool(s.boolName) && IntsMatch(s)), 0f);
         }
         public int GetInteger(string name) => m_Ints.TryGetValue(name, out var v) ? v : 0;
         public void SetInteger(string name, int value)
