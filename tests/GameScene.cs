@@ -143,8 +143,11 @@ public static class GameScene
         // GREEN's companion, which the skills HUD reads once the skill is unlocked.
         var frog = PlayerData.playerRegenerationData.regenerationObj;
         frog.AddComponent<BoxCollider2D>();
-        frog.AddComponent<Animator>().runtimeAnimatorController = Controller("PlayerGreenSkill");
-        Scenes.Set(Blank(frog.AddComponent<PlayerGreenSkillScript>()), "animator", frog.GetComponent<Animator>());
+        var frogAnimator = frog.AddComponent<Animator>();
+        frogAnimator.runtimeAnimatorController = Controller("PlayerGreenSkill");
+        var frogScript = frog.AddComponent<PlayerGreenSkillScript>();
+        Scenes.Set(frogScript, "animator", frogAnimator);
+        Blank(frogScript);
 
         var go = new GameObject("Player") { tag = "PlayerTag", layer = PlayerLayer };
         go.transform.position = position;
