@@ -227,7 +227,9 @@ public static class FightsBScene
     {
         var player = Arena(-9f, 9f);
         var yellow = FightsAScene.Boss<BossYellow>(new Vector2(0f, -3f), typeof(BossYellowHitboxScript));
+        // The floating boss rises from under the floor: its body blocks nothing.
         yellow.GetComponent<Rigidbody2D>().gravityScale = 0f;
+        yellow.GetComponent<BoxCollider2D>().isTrigger = true;
         var data = Data<BossYellowData>("BossYellowData.json");
         var dash = Animated<YellowDashObjScript>("DashObj", "YellowDash");
         Scenes.Set(dash.GetComponent<YellowDashObjScript>(), "anim", dash.GetComponent<Animator>());

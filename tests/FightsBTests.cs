@@ -96,13 +96,18 @@ public class FightsBTests
         Assert.Single(brown.ActivePushingStones);
         Assert.True(player.PlayerHealth.PlayerCurrentHealth < health);
 
-        // The hub reads the level at each choice: at level 10 the boss dives after the player and
-        // rises again, and climbs a monolith for the super slam, leaving both for other attacks.
+        // The hub reads the level at each choice: at level 10 the boss dives after the player (kept
+        // 3.5 away) and rises again, and climbs a monolith for the super slam, leaving each.
         DataSingleton.BossFightLevel = 10;
-        System.Func<System.Collections.Generic.List<string>, bool> leftBoth = s => s.Contains("BossBrownAttack6") && s.Contains("BossBrownAttack7")
-            && s[s.Count - 1].StartsWith("BossBrownAttack") && s[s.Count - 1] != "BossBrownAttack6" && s[s.Count - 1] != "BossBrownAttack7";
-        seen = FightsAScene.Watch(FightsBScene.KeepingAway(brown, 4.5f, () => brown.BossBrownSM.CurrentState), leftBoth, 60 * 40);
-        Assert.True(leftBoth(seen), string.Join(",", seen));
+        System.Func<string, System.Func<System.Collections.Generic.List<string>, bool>> left = a => s => s.Contains(a) && s[s.Count - 1] != a;
+        seen = FightsAScene.Watch(FightsBScene.KeepingAway(brown, 3.5f, () => brown.BossBrownSM.CurrentState), left("BossBrownAttack7"), 60 * 40);
+        Assert.True(left("BossBrownAttack7")(seen), string.Join(",", seen));
+        // A moment after the dive it stands on the floor again, where the player's sword reaches it.
+        Engine.Run(60);
+        Assert.Equal(0f, brown.transform.position.y, 2);
+        Assert.True(FightsBScene.PlayerHits(brown, () => BossBarScript.BossCurrentHP), GameScene.Log);
+        if (!seen.Contains("BossBrownAttack6")) seen = FightsAScene.Watch(FightsBScene.KeepingAway(brown, 4.5f, () => brown.BossBrownSM.CurrentState), left("BossBrownAttack6"), 60 * 40);
+        Assert.True(left("BossBrownAttack6")(seen), string.Join(",", seen));
 
         Assert.True(FightsBScene.PlayerHits(brown, () => BossBarScript.BossCurrentHP), GameScene.Log);
         brown.TakeHit(BossBarScript.BossCurrentHP, 1, HitEffectsScript.HitEffect.Basic_Attack, null);
@@ -231,8 +236,18 @@ public class FightsBTests
         Assert.True(GameMaster.IsFightingBoss && player.PlayerHealth.PlayerCurrentHealth < health);
         Assert.DoesNotContain(green.activeMinions, m => m.MinionType == BossGreen.GreenMinionType.Mantis);
 
-        // A hornet and then a spider rise from the roots and join the fight.
-        Assert.True(GameScene.RunUntil(() => green.activeMinions.Exists(m => m.MinionType == BossGreen.GreenMinionType.Spider && ((Component)m).gameObject.activeSelf), 60 * 15), string.Join(",", green.activeMinions.ConvertAll(m => m.MinionType)));
+        // Each summon costs the frog 200 health. Refilled, it summons on: hornets, the mantis again
+        // (which the player cuts down), and the spider, forced once passed over four times running.
+        green.SetHealthTo(BossBarScript.BossMaxHealth);
+        System.Func<BossGreen.GreenMinionType, Component> active = type => (Component)green.activeMinions.Find(m => m.MinionType == type && ((Component)m).gameObject.activeSelf);
+        for (int i = 0; i < 3 && active(BossGreen.GreenMinionType.Spider) == null; i++)
+        {
+            player.PlayerHealth.ChangePlayerHealth(player.PlayerHealth.PlayerMaxHealth);
+            Assert.True(GameScene.RunUntil(() => active(BossGreen.GreenMinionType.Spider) != null || active(BossGreen.GreenMinionType.Mantis) != null, 60 * 15), string.Join(",", green.activeMinions.ConvertAll(m => m.MinionType)));
+            mantis = active(BossGreen.GreenMinionType.Mantis);
+            if (mantis != null) Assert.True(FightsBScene.PlayerHits(mantis, () => !mantis.gameObject.activeSelf), GameScene.Log);
+        }
+        Assert.NotNull(active(BossGreen.GreenMinionType.Spider));
         Assert.Contains(green.activeMinions, m => m.MinionType == BossGreen.GreenMinionType.Hornet);
         Assert.DoesNotContain("Exception", GameScene.Log);
     }

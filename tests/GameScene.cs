@@ -142,10 +142,12 @@ public static class GameScene
         FillPrefabs(PlayerData);
         // GREEN's companion, which the skills HUD reads once the skill is unlocked.
         var frog = PlayerData.playerRegenerationData.regenerationObj;
-        frog.AddComponent<BoxCollider2D>();
+        var frogCollider = frog.AddComponent<BoxCollider2D>();
+        frogCollider.isTrigger = true;
         var frogAnimator = frog.AddComponent<Animator>();
         frogAnimator.runtimeAnimatorController = Controller("PlayerGreenSkill");
         var frogScript = frog.AddComponent<PlayerGreenSkillScript>();
+        Scenes.Set(frogScript, "thisCollider", frogCollider);
         Scenes.Set(frogScript, "animator", frogAnimator);
         Blank(frogScript);
 

@@ -2,7 +2,8 @@
 // ContactFilter2D, RaycastHit2D, ColliderDistance2D and the Physics2D queries.
 // Plain model: every collider is its world axis-aligned bounding box (transform position +
 // offset, size scaled by lossyScale; a circle by its bounds). After each fixed step a body
-// falls by gravity (0, -9.81) x gravityScale, moves by its velocity one axis at a time and stops
+// falls by gravity (0, -9.81) x gravityScale, is moved out the short way of each solid collider
+// it already overlaps, moves by its velocity one axis at a time and stops
 // against the solid colliders of other objects (the velocity into the contact is zeroed); then
 // the trigger and collision messages (Enter/Stay/Exit) go to both sides' scripts, and to the
 // rigidbody's object when the collider sits on a child. A contact needs a Rigidbody2D on at
@@ -234,6 +235,18 @@ namespace UnityEngine
                 var others = new List<Collider2D>();
                 for (int i = 0; i < colliders.Count; i++)
                     if (!colliders[i].isTrigger) (bodies[i] == body ? own : others).Add(colliders[i]);
+                // A solid collider that already overlaps another is first moved out the short way.
+                foreach (var c in own)
+                    foreach (var o in others)
+                    {
+                        if (s_Ignore[c.gameObject.layer, o.gameObject.layer]) continue;
+                        Bounds a = c.bounds, b = o.bounds;
+                        float left = b.min.x - a.max.x, right = b.max.x - a.min.x, down = b.min.y - a.max.y, up = b.max.y - a.min.y;
+                        if (left >= -Skin || right <= Skin || down >= -Skin || up <= Skin) continue;
+                        float dx = -left < right ? left : right, dy = -down < up ? down : up;
+                        var p = body.transform.position;
+                        body.transform.position = Math.Abs(dx) < Math.Abs(dy) ? new Vector3(p.x + dx, p.y, p.z) : new Vector3(p.x, p.y + dy, p.z);
+                    }
                 var v = body.velocity;
                 for (int axis = 0; axis < 2; axis++)
                 {
