@@ -97,9 +97,9 @@ public class FightsBTests
         Assert.True(player.PlayerHealth.PlayerCurrentHealth < health);
 
         // The hub reads the level at each choice: at level 10 the boss dives after the player (kept
-        // 3.5 away) and rises again, and climbs a monolith for the super slam, leaving each.
+        // 3.5 away) and rises again, and climbs a monolith for the super slam, leaving each for another attack.
         DataSingleton.BossFightLevel = 10;
-        System.Func<string, System.Func<System.Collections.Generic.List<string>, bool>> left = a => s => s.Contains(a) && s[s.Count - 1] != a;
+        System.Func<string, System.Func<System.Collections.Generic.List<string>, bool>> left = a => s => s.Contains(a) && s[s.Count - 1].StartsWith("BossBrownAttack") && s[s.Count - 1] != a;
         seen = FightsAScene.Watch(FightsBScene.KeepingAway(brown, 3.5f, () => brown.BossBrownSM.CurrentState), left("BossBrownAttack7"), 60 * 40);
         Assert.True(left("BossBrownAttack7")(seen), string.Join(",", seen));
         // A moment after the dive it stands on the floor again, where the player's sword reaches it.
