@@ -367,9 +367,9 @@ public class FightsATests
         Assert.True(AttacksBackToHub(seen, "BossPurpleHubState") >= 2);
         Assert.True(player.PlayerHealth.PlayerCurrentHealth < maxHp);
 
-        // The acrobatics may leave the boss on a platform: the player waits for it on the floor,
-        // healed while the decoys strike.
-        Assert.True(GameScene.RunUntil(() => { player.PlayerHealth.ChangePlayerHealth(player.PlayerHealth.PlayerMaxHealth); return purple.transform.position.y < 1f; }, 60 * 30));
+        // The acrobatics may leave the boss on a platform: the player waits for it on the floor
+        // under it (the platform nearest the player drops), healed while the decoys strike.
+        Assert.True(GameScene.RunUntil(() => { player.PlayerHealth.ChangePlayerHealth(player.PlayerHealth.PlayerMaxHealth); FightsBScene.Holding(purple.transform.position.x, State)(); return purple.transform.position.y < 1f; }, 60 * 30));
         Assert.True(PlayerHits(() => purple, () => BossBarScript.BossCurrentHP, () => purple.CanTakeHit && purple.transform.position.y < 1f));
 
         Assert.True(GameScene.RunUntil(() => purple.CanTakeHit));

@@ -88,7 +88,8 @@ public class FightsBTests
         int health = player.PlayerHealth.PlayerCurrentHealth;
         // The boss picks its attacks by distance and cooldowns: the pushing stone and the monolith
         // rise from the arena, the claw and slam come back to the hub (a hit player makes it laugh).
-        var seen = FightsAScene.Watch(() => brown.BossBrownSM.CurrentState, s => s.Contains("BossBrownAttack5") && s[s.Count - 1] == "BossBrownHubState", 60 * 30);
+        // The player holds x 4, so the monolith, which rises by the player, stands away from the stone.
+        var seen = FightsAScene.Watch(FightsBScene.Holding(4f, () => brown.BossBrownSM.CurrentState), s => s.Contains("BossBrownAttack5") && s[s.Count - 1] == "BossBrownHubState", 60 * 30);
         Assert.Contains("BossBrownAttack3", seen);
         Assert.Contains("BossBrownLaughState", seen);
         Assert.True(FightsAScene.AttacksBackToHub(seen, "BossBrownHubState") >= 2, string.Join(",", seen));
@@ -100,11 +101,20 @@ public class FightsBTests
         // 3.5 away) and rises again, and climbs a monolith for the super slam, leaving each for another attack.
         DataSingleton.BossFightLevel = 10;
         System.Func<string, System.Func<System.Collections.Generic.List<string>, bool>> left = a => s => s.Contains(a) && s[s.Count - 1].StartsWith("BossBrownAttack") && s[s.Count - 1] != a;
-        seen = FightsAScene.Watch(FightsBScene.KeepingAway(brown, 3.5f, () => brown.BossBrownSM.CurrentState), left("BossBrownAttack7"), 60 * 40);
+        // The super slam leaves the boss at its ground height (0.65, above this floor), and a dive from
+        // there stays above it: the watch goes on until a dive under the floor is left.
+        float diveY = 1f;
+        seen = FightsAScene.Watch(FightsBScene.KeepingAway(brown, 3.5f, () =>
+        {
+            if (brown.BossBrownSM.CurrentState == brown.BossBrownAttack7) diveY = brown.transform.position.y;
+            return brown.BossBrownSM.CurrentState;
+        }), s => left("BossBrownAttack7")(s) && diveY < 0f, 60 * 40);
         Assert.True(left("BossBrownAttack7")(seen), string.Join(",", seen));
         // A moment after the dive it stands on the floor again, where the player's sword reaches it.
         Engine.Run(60);
         Assert.Equal(0f, brown.transform.position.y, 2);
+        // Its rays along the floor reach the arena's walls, 24 apart.
+        Assert.Equal(24f, brown.CheckDistanceToWallLeft() + brown.CheckDistanceToWallRight(), 2);
         Assert.True(FightsBScene.PlayerHits(brown, () => BossBarScript.BossCurrentHP), GameScene.Log);
         if (!seen.Contains("BossBrownAttack6")) seen = FightsAScene.Watch(FightsBScene.KeepingAway(brown, 4.5f, () => brown.BossBrownSM.CurrentState), left("BossBrownAttack6"), 60 * 40);
         Assert.True(left("BossBrownAttack6")(seen), string.Join(",", seen));

@@ -7,7 +7,8 @@
 // against the solid colliders of other objects (the velocity into the contact is zeroed); then
 // the trigger and collision messages (Enter/Stay/Exit) go to both sides' scripts, and to the
 // rigidbody's object when the collider sits on a child. A contact needs a Rigidbody2D on at
-// least one side. Raycasts and overlaps test the same boxes with the layer mask (triggers hit).
+// least one side. Raycasts and overlaps test the same boxes with the layer mask (triggers hit);
+// a ray that runs along a box's face, within the skin of it (as from a body resting on it), misses it.
 using System;
 using System.Collections.Generic;
 
@@ -199,7 +200,7 @@ namespace UnityEngine
         }
         static bool Slab(float o, float d, float min, float max, ref float tmin, ref float tmax)
         {
-            if (Math.Abs(d) < 1e-8f) return o >= min && o <= max;
+            if (Math.Abs(d) < 1e-8f) return o > min + Skin && o < max - Skin;
             float t1 = (min - o) / d, t2 = (max - o) / d;
             if (t1 > t2) (t1, t2) = (t2, t1);
             tmin = Math.Max(tmin, t1); tmax = Math.Min(tmax, t2);
