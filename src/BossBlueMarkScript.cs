@@ -59,12 +59,12 @@ public class BossBlueMarkScript : MonoBehaviour {
         }
 
         lastCutTime = Time.time;
-        // Decremented before spawning, so the final cut stops the timer and Update returns the
-        // mark to the pool.
+        // Decremented before spawning, so after the final cut the timer runs once more and Update
+        // returns the mark to the pool.
         BlueMarkStacks--;
 
         if (BlueMarkStacks <= 0) {
-            markIsDealingDamage = false;
+            markIsDealingDamage = true;
         }
         else { // setting variables to exit the trigger and apply the new damage eventually
             markIsDealingDamage = true;

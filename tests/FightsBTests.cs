@@ -70,6 +70,10 @@ public class FightsBTests
         Assert.True(Object.FindObjectOfType<BossBluePhantomCut>() != null, string.Join(",", seen));
         Assert.Equal(blue.BossBlueSwordOutState, blue.BossBlueSM.CurrentState);
         Assert.True(GameScene.RunUntil(() => player.PlayerHealth.PlayerCurrentHealth < health, 60));
+        // After its last cut the mark goes back to the pool and its dark background goes off.
+        var mark = BossBlueMarkScript.instance;
+        Assert.True(GameScene.RunUntil(() => !mark.gameObject.activeSelf, 60));
+        Assert.False(NpcScene.Get<GameObject>(mark, "darkBg").activeSelf);
         Assert.DoesNotContain("Exception", GameScene.Log);
     }
 
