@@ -31,7 +31,7 @@ public class BossBlueStepbackState : BossBlueState
 
         bossBlue.SetBossPlayerColliderShouldBeTriggerTo(true);
         // Duration grows with distance: the base plus distance times the multiplier.
-        bossBlue.transform.DOJump(targetPosition, jumpPower: 0.5f, numJumps: 1, duration: bossBlueData.stepBackBaseDuration + stepBackDistance * bossBlueData.stepBackDurationDistanceMultiplier).SetEase(Ease.OutSine).OnComplete(() =>
+        bossBlue.CurrentTween = bossBlue.transform.DOJump(targetPosition, jumpPower: 0.5f, numJumps: 1, duration: bossBlueData.stepBackBaseDuration + stepBackDistance * bossBlueData.stepBackDurationDistanceMultiplier).SetEase(Ease.OutSine).OnComplete(() =>
         {
             AudioSingletonScript.Instance.PlayOneShot(AudioSingletonScript.Instance.fmodEventsData.fmodBossData.blueBackstep_Finish, bossBlue.blueVirtualPosition.position);
 
@@ -68,6 +68,7 @@ public class BossBlueStepbackState : BossBlueState
     {
         base.Exit();
 
+        bossBlue.KillCurrentTweenIfNotNull();
         bossBlue.ResetGravity();
     }
 
