@@ -91,6 +91,7 @@ public class BossBrownHubState : BossBrownState
         {
             BossBrownHubState.skipIdleTime = false;
             idleLockDuration = 0;
+            idleLock = false;
         }
         else
         {
@@ -135,8 +136,8 @@ public class BossBrownHubState : BossBrownState
         }
 
         // Recomputed every frame, so fury gained during the wait shortens the lock that is already
-        // running. This also overwrites the zero set by skipIdleTime, so that skip only lasts
-        // until the first LogicUpdate. Because the start time stays fixed, a shorter duration can
+        // running. This also overwrites the zero set by skipIdleTime, but Enter has already
+        // released the lock in that case. Because the start time stays fixed, a shorter duration can
         // end the lock at once.
         idleLockDuration = bossBrownData.bossBrownMaxIdleArray[currentLevelIndex] - (bossBrownData.bossBrownMaxIdleArray[currentLevelIndex] * (bossBrownData.furyStackIdleReduceMultiplier * bossBrown.CurrentFuryStacks));
 
