@@ -546,10 +546,9 @@ public class BossCrimson : MonoBehaviour, IDamageable
     private IEnumerator DelayAndReturnObjectToPool(GameObject obj, float time)
     {
         yield return new WaitForSeconds(time);
-        // The object may have been destroyed during the wait. Unlike the immediate return, this
-        // path does not check activeSelf, so the same object could be added to the pool more than
-        // once.
-        if (obj != null)
+        // The object may have been destroyed during the wait. Like the immediate return, this
+        // path only adds active objects, so the same object is not added to the pool twice.
+        if (obj != null && obj.activeSelf)
         {
             gameObjectPoolBossCrimson.Add(obj);
             obj.SetActive(false);
