@@ -34,6 +34,7 @@ public class BossGreenBombardierProjectile : MonoBehaviour
         AudioSingletonScript.Instance.PlayOneShot(AudioSingletonScript.Instance.fmodEventsData.fmodBossData.green_Bombardier_Projectile_Cast, transform.position);
 
         alreadyHit = false;
+        isExploding = false;
 
         canDealDamage = false;
         startTime = Time.time;
