@@ -17,10 +17,10 @@ public class BossGreenMinionCollision : MonoBehaviour
         // This only ever sets the flag to true. The layer mask comes from the BossGreen data.
         if (IsGrounded == false && Physics2D.IsTouchingLayers(colliderr, bossGreen.bossGreenData.whatIsGround))
         { /// se o personagem n estiver no chao e estiver colidindo com o chao tente o seguinte
-            // A contact counts as ground only at or below the collider's lower edge, less
-            // offset.y, plus a 0.02 tolerance. Example: center y 1.0, extents y 0.5, offset 0
+            // A contact counts as ground only at or below the collider's lower edge,
+            // plus a 0.02 tolerance. Example: center y 1.0, extents y 0.5
             // gives a limit of 0.52, so a point at 0.5 passes.
-            if (collider.ClosestPoint(colliderr.bounds.center).y <= (colliderr.bounds.center.y - colliderr.bounds.extents.y - colliderr.offset.y + 0.02f))
+            if (collider.ClosestPoint(colliderr.bounds.center).y <= (colliderr.bounds.center.y - colliderr.bounds.extents.y + 0.02f))
             { /// se o ponto mais proximo estiver na base do colisor ou abaixo dela
                 IsGrounded = true; /// se o ponto mais proximo tiver colidindo
             }
@@ -47,7 +47,7 @@ public class BossGreenMinionCollision : MonoBehaviour
     {
         if (collision.collider.gameObject.layer == 8)
         {
-            VerifyIfGrounded(collision.collider);
+            IsGrounded = false;
         }
     }
 }
