@@ -93,6 +93,10 @@ public class BossJadeTeleportExplosionScript : MonoBehaviour
             {
                 foreach (ParticleSystem.Particle pr in stay)
                 {
+                    if (alreadyHit)
+                    {
+                        break;
+                    }
                     for (int i = 0; i < GameMaster.CurrentTargetForEnemiesList.Count; i++)
                     {
                         Collider2D col = GameMaster.CurrentTargetForEnemiesList[i].GetComponentInParent<Collider2D>();
