@@ -140,6 +140,7 @@ public class BossOrangeAttack2 : BossOrangeState
         this.bossOrange.ShieldPressCooldownStartTime = Time.time;
 
         this.bossOrange.KillCurrentTweenIfNotNull();
+        this.bossOrange.ResetGravity();
 
         this.bossOrange.SetBossPlayerColliderShouldBeTriggerTo(false);
     }
