@@ -59,6 +59,7 @@ public class BossPinkAttack5 : BossPinkState
         // The dash lasts until the time of the curve's last key; an empty curve would throw here.
         curveDuration = bossPinkData.rasenganCurve.keys[bossPinkData.rasenganCurve.keys.Length - 1].time;
         curveTime = 0;
+        isDashing = false;
         bossPink.BossCurrentDamage = bossPinkData.rasenganDamage;
         bossPink.transform.position = new Vector3(bossPink.LastTeleportPosX, bossPinkData.teleportGroundHeight, bossPink.transform.position.z);
         bossPink.FacePlayer();
