@@ -63,6 +63,7 @@ public class BossRedAttack1 : BossRedState {
             // point.
             dashInstance.setTimelinePosition(bossRedData.redDashKeyOffTimelinePosition);
             dashInstance.keyOff();
+            counter++;
             isMoving = false;
             bossRed.SetVelocityZero();
             // Checked first so only one delayed particle shutdown is pending at a time.
@@ -90,6 +91,10 @@ public class BossRedAttack1 : BossRedState {
         base.Exit();
         bossRed.SetBossPlayerColliderShouldBeTriggerTo(false);
         BossRed.firstBossRed.DashCooldownStartTime = Time.time;
+        if(counter == 1 && dashInstance.isValid()) {
+            dashInstance.setTimelinePosition(bossRedData.redDashKeyOffTimelinePosition);
+            dashInstance.keyOff();
+        }
         isMoving = false;
         if(!bossRed.IsInvoking("DisableDashParticles")) {
             bossRed.Invoke("DisableDashParticles", 0.5f);
