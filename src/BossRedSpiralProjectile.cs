@@ -68,8 +68,8 @@ public class BossRedSpiralProjectile : MonoBehaviour
             // alreadyHit.
             if (!collision.CompareTag("PlayerTag") || !alreadyHit)
             {
-                if (collision.CompareTag("PlayerTag") && (collision.bounds.center.x > bossRed.transform.position.x || bossRed.FacingDirection == 1
-                    || (collision.bounds.center.x < bossRed.transform.position.x || bossRed.FacingDirection == -1)))
+                if (collision.CompareTag("PlayerTag") && ((collision.bounds.center.x > bossRed.transform.position.x && bossRed.FacingDirection == 1)
+                    || (collision.bounds.center.x < bossRed.transform.position.x && bossRed.FacingDirection == -1)))
                 {
                     GameMaster.EnemyDownwardsHitOnPlayer = true;
                 }
