@@ -578,7 +578,7 @@ public class BossYellow : MonoBehaviour, IDamageable
             {
                 if (movementTryAttempts > 0) //adjust angle only from second loop onwards
                 {
-                    angle += 10;
+                    angle = angle * Mathf.Rad2Deg + 10;
                 }
                 else if (yellowJewels.accelerateIsActive || Mathf.Abs(transform.position.x - workspace.x) > bossYellowData.maxHoverDistanceX || Mathf.Abs(transform.position.y - workspace.y) > bossYellowData.maxHoverDistanceY)
                 {
