@@ -320,6 +320,7 @@ public class CaterpillarScript : GenericNpcScript
         if(!isChargingSacrifice && cocoonChargeCounter > 0.0f)
         {
             cocoonChargeCounter = 0.0f;
+            GameMaster.GameplayInputsAreActive = true;
             GameMaster.playerStaticRef.anim.SetTrigger("sacrificeTrigger");
             for (int i = 0; i < tweenList.Count; i++)
             {
@@ -583,7 +584,7 @@ public class CaterpillarScript : GenericNpcScript
             playerInteractionInputTip.transform.localPosition = interactionInputCocoonOffsets;
             NpcDialogueBoxFadeTextScript.transform.localPosition = dialogueBoxCocoonOffsets;
             targetDialogueTextBox.material = cocoonDialogueBoxMaterial;
-            currentAnimation = AnimationStates.cocoon_dead;
+            currentAnimation = cocoonWasEnergized ? AnimationStates.cocoon_energized : AnimationStates.cocoon_dead;
         }
         else
         {

@@ -367,7 +367,11 @@ public class NpcTests
             DataSingleton.unlockedSkillList.AddRange(skills);
         });
         CaterpillarScript caterpillar = null;
-        Hub(() => caterpillar = NpcScene.Caterpillar(new Vector3(0f, 1f, 0f)));
+        Hub(() =>
+        {
+            NpcScene.Decoy(GameScene.PlayerData);
+            caterpillar = NpcScene.Caterpillar(new Vector3(0f, 1f, 0f));
+        });
         Engine.Run(10);
         Assert.Same(caterpillar, InputHandler.CurrentInteractive);
         Assert.True(NpcScene.Get<FadeTextScript>(caterpillar, "sacrificeWarning").gameObject.activeSelf);
@@ -378,6 +382,7 @@ public class NpcTests
         Assert.True(DataSingleton.unlockedSkillList.Count < skills.Length);
         GameScene.Release(Key.J, 60);
         Assert.Equal(skills.Length, DataSingleton.unlockedSkillList.Count);
+        Assert.True(GameMaster.GameplayInputsAreActive);
         Assert.False(s_Gm.GameData.currentGameDataDictionary.ContainsKey("cocoonWasEnergized"));
 
         GameScene.Press(Key.J, 330);
