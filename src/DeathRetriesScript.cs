@@ -35,6 +35,8 @@ public class DeathRetriesScript : MonoBehaviour {
         if (DataSingleton.NumberOfRetriesLeft >= 0) {
 
             alreadyUpdated = false;
+            ended = false;
+            numberIsFading = false;
             startTime = Time.time;
             curveTime = 0;
             currentAngle = 90;
