@@ -14,6 +14,11 @@ public class DestroyIfPlayerHurtingScript : MonoBehaviour
         player = FindObjectOfType<Player>();
     }
 
+    void OnEnable()
+    {
+        destroying = false;
+    }
+
     void Update()
     {
         // The first frame the player is in HurtState, this object goes back to the player's pool.
