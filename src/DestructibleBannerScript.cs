@@ -171,6 +171,8 @@ public class DestructibleBannerScript : MonoBehaviour, IDamageable
                     }
 
                     activeSprite.sprite = brokenSpriteLow;
+                    thisCollider.size = lowCutColliderSize;
+                    thisCollider.offset = lowCutColliderOffsets;
                     alreadyCutLowPart = true;
                 }
             }
