@@ -167,7 +167,7 @@ public class DummyHandScript : MonoBehaviour, IDamageable
             // Move the hand to basically wherever the player was and then close the attack
             KillCurrentTweenIfNotNull();
             // The final offsets are relative to the dummy's position, not the hand's.
-            transform.DOMove(new Vector2(dummyScript.transform.position.x + dummyScript.grabFinalOffsets.x, dummyScript.transform.position.y + dummyScript.grabFinalOffsets.y), dummyScript.grabMoveDuration).SetEase(Ease.OutSine).OnComplete(() =>
+            currentTween = transform.DOMove(new Vector2(dummyScript.transform.position.x + dummyScript.grabFinalOffsets.x, dummyScript.transform.position.y + dummyScript.grabFinalOffsets.y), dummyScript.grabMoveDuration).SetEase(Ease.OutSine).OnComplete(() =>
             {
                 currentTween = null;
 
@@ -192,6 +192,9 @@ public class DummyHandScript : MonoBehaviour, IDamageable
         {
             // Stop sound if it hasn't finished
             soundInstance.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
+
+            // Stop any running movement so its callback does not fire after pooling
+            KillCurrentTweenIfNotNull();
 
             // Free hand from dummy
             transform.parent = null;
