@@ -28,11 +28,10 @@ public class ExpandingAfterimageScript : MonoBehaviour
 
                 afterimageSpriteRenderer.color = GameMaster.ReturnColorWithTargetOpacity(afterimageSpriteRenderer.color, Mathf.Lerp(currentStartColor.a, currentFinalAlpha, expandCurve.Evaluate(curveTime)));
 
-                transform.localScale *= Mathf.Lerp(currentStartScale, currentLastScale, expandCurve.Evaluate(curveTime));
+                transform.localScale = Vector2.one * Mathf.Lerp(currentStartScale, currentLastScale, expandCurve.Evaluate(curveTime));
 
-                // Shrinking ends when alpha climbs back to the final alpha, so finalAlpha should
-                // be at least the alpha the curve starts from.
-                if (afterimageSpriteRenderer.color.a >= currentFinalAlpha)
+                // Shrinking ends once curveTime has walked back to the curve's first key.
+                if (curveTime <= expandCurve.keys[0].time)
                 {
                     imageActive = false;
                     ReturnToBossRedPool();
