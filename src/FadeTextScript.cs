@@ -160,10 +160,10 @@ public class FadeTextScript : MonoBehaviour
 
     private void Update()
     {
-        // This delay always uses scaled Time.time, even when unscaledTime is set.
+        // This delay uses the same clock as startTime, following unscaledTime.
         if (fadeAfterTime && !isRegressing)
         {
-            if (Time.time >= startTime + delayToFade)
+            if ((unscaledTime ? Time.realtimeSinceStartup : Time.time) >= startTime + delayToFade)
             {
                 SetIsRegressingToTrue();
             }
@@ -364,8 +364,8 @@ public class FadeTextScript : MonoBehaviour
 
     public void ResetWaitTime()
     {
-        // Always uses scaled time, even when unscaledTime is set.
-        startTime = Time.time;
+        // Uses the same clock as OnEnable, following unscaledTime.
+        startTime = unscaledTime ? Time.realtimeSinceStartup : Time.time;
         isRegressing = false;
     }
 
