@@ -101,6 +101,7 @@ public class IsogashiScript : GenericNpcScript
             if (curveTime >= hitFlashCurve.keys[hitFlashCurve.keys.Length - 1].time)
             {
                 isBlinking = false;
+                curveTime = 0f;
                 material.SetFloat("_AddedColorFade", 1f);
             }
             else
