@@ -279,10 +279,11 @@ public class KamiEnergyBallScript : MonoBehaviour, IDamageable
 
                 if (level10Ball)
                 {
-                    // Level 10 balls reappear right at the 20 unit threshold; normal balls
-                    // reappear 9 units away, inside their 10 unit threshold.
+                    // Level 10 balls reappear as far inside their 20 unit threshold as normal
+                    // balls do; normal balls reappear 9 units away, inside their 10 unit threshold.
                     targetPos = new Vector3(Camera.main.transform.position.x +
-                        (level10BlueMinDistanceToTeleport * direction), transform.position.y, transform.position.z);
+                        ((level10BlueMinDistanceToTeleport - (blueMinDistanceToTeleport - blueTeleportDistance)) * direction),
+                        transform.position.y, transform.position.z);
                 }
                 else
                 {
