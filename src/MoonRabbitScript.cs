@@ -111,7 +111,7 @@ public class MoonRabbitScript : GenericNpcScript
         // the linger time has passed, not when the player leaves the trigger.
         if (currentNpcDialogueBlock == 3)
         {
-            if (waitingToCloseDeathDialogue && Time.time >= deathDialogueEndTime + deathDialogueLingerTime)
+            if (waitingToCloseDeathDialogue && inDialogue && Time.time >= deathDialogueEndTime + deathDialogueLingerTime)
             {
                 EndCurrentDialogue();
                 moonSprite.ActivateObj();
