@@ -82,7 +82,7 @@ public class OrangeWaterObjScript : MonoBehaviour
         }
         else
         {
-            AdjustAnimBooleans("");
+            AdjustAnimBooleans(currentState == States.FeetWater ? "collapseFeetWater" : "");
             return;
         }
     }
