@@ -307,7 +307,7 @@ public class OwlBoyFollowScript : GenericNpcScript
         if ((transform.localPosition.x > targetLocalPositon.x && facingDirection is 1) || (transform.localPosition.x < targetLocalPositon.x && facingDirection is -1)) Flip();
         // The owl's Y rotation also turns the dialogue box; rotating it 180 degrees again keeps
         // its text readable when the owl faces left.
-        if (facingDirection is -1) NpcDialogueBoxFadeTextScript.gameObject.transform.rotation = Quaternion.Euler(0, 180, 0);
+        if (facingDirection is -1) NpcDialogueBoxFadeTextScript.gameObject.transform.rotation = Quaternion.Euler(0, 0, 0);
 
         // Sorting layer, burst and the animation trigger wait for arrival, so the ascension plays
         // at the fixed spot.
