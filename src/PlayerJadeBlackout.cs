@@ -16,6 +16,7 @@ public class PlayerJadeBlackout : MonoBehaviour
     private BossCrimson bossCrimson;
     private EventInstance snapshotInstance;
     private bool gamePaused;
+    private bool blackoutInterrupted;
 
     private void Awake()
     {
@@ -31,6 +32,7 @@ public class PlayerJadeBlackout : MonoBehaviour
         AudioSingletonScript.Instance.PlayOneShot(AudioSingletonScript.Instance.fmodEventsData.fmodBossData.jade_Blackout_Open, transform.position);
         
         gamePaused = false;
+        blackoutInterrupted = false;
         
         smoothingArc.SetActive(false);
         innerCircle.SetActive(true);
@@ -56,11 +58,15 @@ public class PlayerJadeBlackout : MonoBehaviour
 
     private void Update()
     {
-        // While the boss cannot die the blackout is interrupted every frame; each call kills and
-        // restarts the half-second expand tween.
+        // While the boss cannot die the blackout is interrupted once; the half-second expand tween
+        // then runs to completion.
         if (!GameMaster.BossCanDie)
         {
-            InterruptBlackout();
+            if (!blackoutInterrupted)
+            {
+                blackoutInterrupted = true;
+                InterruptBlackout();
+            }
         }
         else if (!gamePaused && GameMaster.gameIsPaused)
         {
