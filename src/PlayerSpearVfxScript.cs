@@ -111,6 +111,8 @@ public class PlayerSpearVfxScript : MonoBehaviour
     /// </summary>
     public void SurgeSpearActivation()
     {
+        isFadingActivation = false;
+
         for (int i = 0; i < skillActivationParticleSystemArray.Length; i++)
         {
             work = skillActivationParticleSystemArray[i].main;
