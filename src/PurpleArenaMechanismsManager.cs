@@ -64,6 +64,10 @@ public class PurpleArenaMechanismsManager : MonoBehaviour
     /// </summary>
     private void ChangeSecondaryMechanismsState(bool activeState, float multiplier)
     {
+        if (currentTween2 != null)
+        {
+            currentTween2.Kill();
+        }
         if (activeState)
         {
             currentTween2 = DOTween.To(() => PurpleMechanismsMovementScript.currentSecondaryMultiplier, x => PurpleMechanismsMovementScript.currentSecondaryMultiplier = x, multiplier, .5f).SetEase(Ease.Linear).OnComplete(() => { currentTween2 = null; });
@@ -97,8 +101,12 @@ public class PurpleArenaMechanismsManager : MonoBehaviour
         // this adjustment.
         CancelInvoke();
         bossPurple.CancelInvoke("IncreaseMechanismsForPlatformDropRise");
-        // A new tween is started without killing the previous one, so overlapping tweens can both
-        // write to the multiplier until they finish.
+        // The previous tween is killed before a new one starts, so only one tween writes to the
+        // multiplier at a time.
+        if (currentTween != null)
+        {
+            currentTween.Kill();
+        }
         currentTween = DOTween.To(() => PurpleMechanismsMovementScript.currentMovementSpeedMultiplier, x => PurpleMechanismsMovementScript.currentMovementSpeedMultiplier = x, generalMultiplier, timeToChangeMultiplier).SetEase(Ease.Linear).OnComplete(() => { currentTween = null; });
         // The stuck gear animates only while the target rate is nonzero.
         stuckGearAnimator.enabled = generalMultiplier != 0 ? true : false;

@@ -415,7 +415,12 @@ public class FightsATests
         Assert.True(landed);
         Assert.False(crusher.gameObject.activeSelf);
         Assert.True(BossPurple.autoPlatformDropsAreActive);
-        Assert.True(GameScene.RunUntil(() => Mathf.Abs(PurpleMechanismsMovementScript.currentMovementSpeedMultiplier - purple.CurrentMechanismsDefaultRate) < 0.01f, 120));
+        // A platform drops as the crusher leaves: the gears keep the drop rate, not the default
+        // that the crusher asked for a frame before, and take the default once it rises again.
+        Assert.True(GameScene.RunUntil(() => PurpleMechanismsMovementScript.currentMovementSpeedMultiplier == data.arenaPlatformDropMechanismsMultiplier, 60));
+        Engine.Run(30);
+        Assert.Equal(data.arenaPlatformDropMechanismsMultiplier, PurpleMechanismsMovementScript.currentMovementSpeedMultiplier);
+        Assert.True(GameScene.RunUntil(() => Mathf.Abs(PurpleMechanismsMovementScript.currentMovementSpeedMultiplier - purple.CurrentMechanismsDefaultRate) < 0.01f, 5 * 60));
         Assert.DoesNotContain("Exception", GameScene.Log);
     }
 }
