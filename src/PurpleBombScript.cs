@@ -146,7 +146,7 @@ public class PurpleBombScript : MonoBehaviour
     }
     /// <summary>
     /// Before exploding, touching layer 8 after the first jump ends starts the small antecipation
-    /// jump. This can fire again on later stays, each time bumping rotationCounter.
+    /// jump. It fires only once per spawn, bumping rotationCounter to 1.
     /// </summary>
     private void OnTriggerStay2D(Collider2D collision)
     {
@@ -189,7 +189,7 @@ public class PurpleBombScript : MonoBehaviour
                 }
             }
         }
-        else if (!firstTweenIsActive && collision.gameObject.layer == 8)
+        else if (!firstTweenIsActive && rotationCounter == 0 && collision.gameObject.layer == 8)
         {
             rb.gravityScale = 0;
             rb.velocity = Vector2.zero;
