@@ -123,6 +123,7 @@ public class RebindTextUpdateScript : MonoBehaviour
 
     private void SetNormalIconSize()
     {
+        lastRectVector = Vector2.zero;
         rectVector.Set(boxIconMinValues.x, boxIconMinValues.y);
 
         if (icon != null)
