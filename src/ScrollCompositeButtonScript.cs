@@ -104,6 +104,8 @@ public class ScrollCompositeButtonScript : MonoBehaviour
     public void SetUnlocked()
     {
         locked = false;
+        if (lockedOverlay != null)
+            lockedOverlay.SetActive(false);
         thisGoBackImage.gameObject.SetActive(true);
         thisGoForwardImage.gameObject.SetActive(true);
     }
