@@ -7,7 +7,7 @@ public class SetMusicVolumeScript : MonoBehaviour
    [SerializeField] float lerpRadiusLength = 5;
 
    float currentMusicVolumeMultiplier = 0;
-   float lastMusicVolumeMultiplier = 0;
+   float lastMusicVolumeMultiplier = 1;
    bool playerInsideRadius = false;
    
    // Update is called once per frame
