@@ -238,7 +238,8 @@ public class ShunobonScript : GenericNpcScript, IDamageable
             else
             {
                 // Player left range mid-flicker: lights fade back to white, then canJumpscare is
-                // set again so the flicker can restart.
+                // set again so the flicker can restart, or dialogue reopens if the scare already
+                // fired.
                 cancelingFlicker = true;
                 
                 // Assumes lightsToFlicker has at least one element; an empty array throws here.
@@ -249,7 +250,12 @@ public class ShunobonScript : GenericNpcScript, IDamageable
                 DOTween.To(() => tweenedColor, x => tweenedColor = x, Color.white, cancelFlickerDuration).SetEase(Ease.Linear).OnComplete(() =>
                 {
                     lightsFlickering = false;
-                    canJumpscare = true;
+                    canJumpscare = !alreadyScared;
+
+                    if (alreadyScared)
+                    {
+                        npcDialogueTrigger.enabled = true;
+                    }
 
                     cancelingFlicker = false;
                     curveTime = 0;
