@@ -47,6 +47,16 @@ public class SlotsAndHistoryMenuScript : MonoBehaviour
 
         isMoving = false;
 
+        if (selectInputTipObj != null)
+        {
+            selectInputTipObj.SetActive(true);
+        }
+
+        if (returnInputTipObj != null)
+        {
+            returnInputTipObj.SetActive(true);
+        }
+
         if (cameraObj != null)
         {
             workVector.Set(slotsCameraPositionX, cameraObj.position.y, cameraObj.position.z);
