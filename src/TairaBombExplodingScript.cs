@@ -136,8 +136,8 @@ public class TairaPurpleBomb : MonoBehaviour
 
     void StartSecondTween()
     {
-        // Each contact with layer 8 after the arc increments the counter; the rise tween is
-        // restarted from the current position each time.
+        // Only the first contact with layer 8 after the arc gets here; it raises the counter to 1
+        // and starts the rise tween from the current position.
         rotationCounter++;
 
         rb.gravityScale = 0;
@@ -215,7 +215,7 @@ public class TairaPurpleBomb : MonoBehaviour
             }
         }
 
-        else if (!firstTweenIsActive && collision.gameObject.layer == 8)
+        else if (!firstTweenIsActive && rotationCounter == 0 && collision.gameObject.layer == 8)
         {
             rb.gravityScale = 0;
             rb.velocity = Vector2.zero;
