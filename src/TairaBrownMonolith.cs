@@ -41,8 +41,9 @@ public class TairaBrownMonolith : MonoBehaviour, ICharacterCollision
     private void Update()
     {
         // Once the fight ends, a standing pillar is broken rather than left in the arena.
-        if(!GameMaster.IsFightingBoss)
+        if(!GameMaster.IsFightingBoss && !isBroken)
         {
+            isBroken = true;
             SetBreakTrigger();
         }
 
