@@ -39,6 +39,7 @@ public class TairaGreenProjectile : MonoBehaviour
         loopSound.start();
 
         alreadyHit = false;
+        isExploding = false;
 
         startTime = Time.time;
 
