@@ -124,6 +124,7 @@ public class TairaPurpleBarrel : MonoBehaviour, IDamageable
             // unbroken barrel that reaches a layer 21 wall is pooled with no break effect.
             if (!isBroken && collision.gameObject.layer == 21 && collision.CompareTag("WallTag"))
             {
+                loopSound.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
                 ReturnToPool();
             }
         }
