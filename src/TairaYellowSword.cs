@@ -306,6 +306,7 @@ public class TairaYellowSword : MonoBehaviour, IDamageable
                     SwordHurtCurveTime = 0f;
                     SetSwordMoveAngle(angle);
                     KillCurrentTweenIfNotNull();
+                    CancelInvoke(nameof(UpThrust));
                     AudioSingletonScript.Instance.PlayOneShot(AudioSingletonScript.Instance.fmodEventsData.fmodBossData.yellowSword_Hurt, transform.position);
                     CurrentSwordTween = transform.DORotate(new Vector3(0, transform.rotation.eulerAngles.y, 0), 0.5f, RotateMode.Fast).SetDelay(TairaBoss.tairaData.swordHurtMoveDuration).SetEase(Ease.OutCirc).OnComplete(() =>
                     {
