@@ -99,7 +99,7 @@ public class TestYellowBoss : MonoBehaviour
 
                 angle = Mathf.Atan2(playerPosition.y - transform.position.y, playerPosition.x - transform.position.x) * Mathf.Rad2Deg;
 
-                float distanceToMove = 0f;
+                float distanceToMove = float.MaxValue;
 
                 RaycastHit2D raycastHit2D = Physics2D.Raycast(transform.position, rotate(Vector2.right, angle), 30f, whatIsGround);
 
@@ -115,7 +115,7 @@ public class TestYellowBoss : MonoBehaviour
 
                 // The dash stops short of the aim point, e.g. 5 units away with a reduction of 1
                 // moves 4.
-                distanceToMove = Vector2.Distance(transform.position, playerPosition) - dashReducedDistanceFromTargetPosition;
+                distanceToMove = Mathf.Min(distanceToMove, Vector2.Distance(transform.position, playerPosition) - dashReducedDistanceFromTargetPosition);
 
                 targetPosition = new Vector2(transform.position.x + (Mathf.Cos(angle * Mathf.Deg2Rad) * distanceToMove),
                                     transform.position.y + (Mathf.Sin(angle * Mathf.Deg2Rad) * distanceToMove));
