@@ -97,6 +97,8 @@ public class VideoMenuScript : MonoBehaviour
             }
         }
 
+        if (filteredResolutions.Count == 0) filteredResolutions.AddRange(resolutionsTemp);
+
         // After this, each width x height appears once, carrying its highest refresh rate.
         resolutionsNoRefresh = RemoveDuplicatesKeepHighestRefresh(filteredResolutions.ToArray());
 
