@@ -104,9 +104,9 @@ public class WallEyeScript : MonoBehaviour
                     if (Vector2.Distance(pupil.transform.localPosition, CurrentPupilOffset) >= pupilMinOffsetToMove)
                     {
                         KillCurrentTween();
-                        // The duration scales with the world distance from the eye to the offset
-                        // point, so it grows the farther the eye is from the origin.
-                        currentTween = pupil.transform.DOLocalMove(CurrentPupilOffset,Vector2.Distance(transform.position, CurrentPupilOffset )*pupilMoveDuration).SetEase(Ease.OutSine).OnComplete(() => currentTween = null);
+                        // The duration scales with the local distance from the pupil to the offset
+                        // point.
+                        currentTween = pupil.transform.DOLocalMove(CurrentPupilOffset,Vector2.Distance(pupil.transform.localPosition, CurrentPupilOffset )*pupilMoveDuration).SetEase(Ease.OutSine).OnComplete(() => currentTween = null);
                     }
                 }
             }
