@@ -320,6 +320,15 @@ public class WallEyesParentScript : GenericNpcScript
         if (this.currentDialogueArrayHasEnded)
         {
             npcDialogueTrigger.enabled = false;
+            if (InputHandler.CurrentInteractive == this)
+            {
+                InputHandler.CurrentInteractive = null;
+            }
+            this.CancelInvoke("AdjustInteractionInputPosition");
+            if (this.playerInteractionInputTip != null && this.playerInteractionInputTip.gameObject.activeSelf == true)
+            {
+                this.playerInteractionInputTip.SetIsRegressingToTrue();
+            }
             tanukiAnim.SetTrigger("laughTrigger");
             AudioSingletonScript.Instance.PlayOneShot(soundTanukiLaugh, tanukiAnim.transform.position);
             currentState = WallEyesState.empty;
