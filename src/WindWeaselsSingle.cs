@@ -15,6 +15,7 @@ public class WindWeaselsSingle : MonoBehaviour
 
     public static bool healingWeasel;
     private Vector2 workVector;
+    private bool isHealing;
 
     private void Awake()
     {
@@ -24,6 +25,7 @@ public class WindWeaselsSingle : MonoBehaviour
 
     private void OnEnable()
     {
+        isHealing = healingWeasel;
         anim.SetBool("heal", healingWeasel);
         if (healingWeasel) AudioSingletonScript.Instance.PlayOneShot(healSound, transform.position);
         else AudioSingletonScript.Instance.PlayOneShot(attackSound, transform.position);
@@ -32,7 +34,7 @@ public class WindWeaselsSingle : MonoBehaviour
     private void Update()
     {
         // A healing weasel follows the player's camera point every frame.
-        if (gameObject.activeSelf && healingWeasel)
+        if (gameObject.activeSelf && isHealing)
         {
             workVector.Set(GameMaster.playerStaticRef.playerCameraFollowTransform.position.x, GameMaster.playerStaticRef.playerCameraFollowTransform.position.y + windWeasels.healingWeaselPlayerOffsetY);
             transform.position = workVector;
