@@ -1,4 +1,4 @@
-// Jobs J14 (high score / tries texts), J15 (demo mode) and J16 (achievements and stats).
+// The high score and tries texts, the demo mode, and the achievements and stats.
 using System.IO;
 using System.Linq;
 using Steamworks;
@@ -23,7 +23,7 @@ public class DemoTests
         return text;
     }
 
-    // J14: both texts show what their C: keys hold, and "n/a" / "0" when nothing is saved.
+    // Both texts show what their C: keys hold, and "n/a" / "0" when nothing is saved.
     [Fact]
     public void HighScoreAndTriesShowTheirKeys()
     {
@@ -56,7 +56,7 @@ public class DemoTests
     static bool Playing(string clip) => Object.FindObjectOfType<UnityEngine.Video.VideoPlayer>() is var v && v != null && v.isPlaying && v.url.EndsWith(clip);
     static bool[] FiresOn() => System.Array.ConvertAll(Object.FindObjectOfType<InfinityKnotScript>().fireballObjArray, f => f.activeSelf);
 
-    // J15: the demo menu gives Demo mode and 4 bosses; the new game's intro leaves only the statue's
+    // The demo menu gives Demo mode and 4 bosses; the new game's intro leaves only the statue's
     // first three knot fires lit, and the statue's knot only the RED, BLUE and WHITE fires; the demo
     // hub's objects and gates; wins save .demodata, give 1 then 2 retries, record no achievement or
     // currency; with one boss left the in-between's floating head grabs the running fox and takes
@@ -160,7 +160,7 @@ public class DemoTests
         Assert.True(!GameScene.Log.Contains("Exception"), GameScene.Log);
     }
 
-    // J15, raven demo: one boss at level 10 with five skills given, no slot saved, no history.
+    // The raven demo: one boss at level 10 with five skills given, no slot saved, no history.
     [Fact]
     public void RavenDemoWinsOneBossWithoutSaving()
     {
@@ -182,7 +182,7 @@ public class DemoTests
         Assert.True(!GameScene.Log.Contains("Exception"), GameScene.Log);
     }
 
-    // J16: an unlock writes the P: key and reaches Steam; meeting the first kami ever counts its
+    // An unlock writes the P: key and reaches Steam; meeting the first kami ever counts its
     // _FIRST_<KAMI> stat (once per profile); a win sets the victory, first-win and skill stats and the
     // kami's achievements; a loss sets the defeat stat; MASTERY needs the 10th hard-mode win at level
     // 10; the next boot sends the saved achievements again.

@@ -1,4 +1,4 @@
-// What the pause, death and ending jobs' scenes hold (J9, J10, J11), besides what every gameplay
+// What the pause, death and ending scenes hold, besides what every gameplay
 // scene holds (GameScene.BuildGameplay): Taira's fight with its hands and data, the ending video
 // player with its credits, the tenth kami's energy ball and floating head, the pause menu with its
 // skill browser, the death screens and the hub's deaths rock.

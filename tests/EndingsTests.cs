@@ -1,5 +1,5 @@
-// Jobs J9 (pause menu, surrender, save-and-quit), J10 (death, retries, defeat screen) and J11
-// (final fight, ending, credits, haiku and boss dialogue screens).
+// The pause menu (surrender, save-and-quit), death (retries, defeat screen) and the end (final
+// fight, ending, credits, haiku and boss dialogue screens).
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
@@ -95,7 +95,7 @@ public class EndingsTests
         GameScene.Release(Key.D);
     }
 
-    // J11: after the tenth kami, Taira falls (first phase, power up absorbing the last kami, second
+    // After the tenth kami, Taira falls (first phase, power up absorbing the last kami, second
     // phase); its death records the run's win (history, slot deleted), the energy ball clears the
     // skills, the player walks into it and the ending C:cocoonWasEnergized picks plays: HONOR,
     // then the credits (first ending only) and the menu; with the cocoon, ACCEPTANCE and a
@@ -148,7 +148,7 @@ public class EndingsTests
         [TairaHandScript.TairaHandState.brown_monolith] = "brownMonolithObj",
     };
 
-    // J7 Taira: whichever kami fell last, the power up absorbs it and Taira takes up its attacks
+    // Taira: whichever kami fell last, the power up absorbs it and Taira takes up its attacks
     // (hand states named after it): the first one it picks brings its pooled attack out, the hand
     // goes back to rest and the attack goes back to the pool.
     [Fact]
@@ -234,7 +234,7 @@ public class EndingsTests
             && Time.timeScale == (paused ? 0f : 1f) && GameMaster.gameMasterStaticRef.pauseMenuUI.activeSelf == paused;
     }
 
-    // J9: the pause input pauses (time scale 0, clock stopped, SFX buses paused) and resumes; the
+    // The pause input pauses (time scale 0, clock stopped, SFX buses paused) and resumes; the
     // skill browser moves through the defeated kami, previewing unlocked skills only; outside a
     // fight the save-and-quit button (wired to PauseMenuScript.SavePlayerPositionAndQuitToScene(0))
     // grants the defeated kami's skills, saves the slot and loads the menu.
@@ -322,7 +322,7 @@ public class EndingsTests
         return Find("RockText").GetComponent<TMPro.TMP_Text>().text;
     }
 
-    // J10: in Default mode a death reloads the fight. In a run, each death (here by surrendering
+    // In Default mode a death reloads the fight. In a run, each death (here by surrendering
     // in the pause menu) spends a retry, counts P:totalCombatDefeats, shows the retries ring and
     // revives in the hub, where the deaths rock tells the count; with no retry left the loss goes
     // to history, the slot is deleted and the defeat screen's gems play, then any key loads the menu.
@@ -391,7 +391,7 @@ public class EndingsTests
         Engine.Run(10);
     }
 
-    // J11: the tenth kami's death (TriggerBossDeath, as its death state calls it) saves the run at
+    // The tenth kami's death (TriggerBossDeath, as its death state calls it) saves the run at
     // Taira's save point and leaves the level-10 energy ball; it floats off, grows and lowers, and
     // the floating head it spawns absorbs it, meets the player, and after the two ending talks
     // (the player pointing the sword between them) opens its coat and takes the player to Taira.
@@ -445,7 +445,7 @@ public class EndingsTests
         Assert.DoesNotContain("Exception", GameScene.Log);
     }
 
-    // J11: the haiku screen shows its three lines and goes on to the hub on a key press; the boss
+    // The haiku screen shows its three lines and goes on to the hub on a key press; the boss
     // dialogue screen goes on to the hub after its line (both events wired to the hub load).
     [Fact]
     public void HaikuAndBossDialogueGoOnToTheHub()

@@ -1,4 +1,4 @@
-// J7 boss fights: Red, Cyan, Orange, Jade and Purple. Each fight's test builds the fight's scene
+// The boss fights of Red, Cyan, Orange, Jade and Purple. Each fight's test builds the fight's scene
 // (tests/FightsAScene.cs), lets the intro, hub and attacks run through the game's own code, and
 // takes the boss down to its death, the energy ball and the way back to the hub. The "AtLevelTen"
 // tests run the attacks that only unlock at the top levels.

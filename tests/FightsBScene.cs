@@ -1,4 +1,4 @@
-// What the kami fight scenes of Blue, Brown, Pink, Green and Yellow hold (J7), built on what every
+// What the kami fight scenes of Blue, Brown, Pink, Green and Yellow hold, built on what every
 // fight holds (tests/FightsAScene.cs: gameplay objects, walls, boss bar, hit effects, energy ball,
 // the boss's body with its hitbox and player collider): each boss's arena objects, its data
 // (Data/Boss<X>Data.json) with blank prefabs carrying the scripts the code finds on them.

@@ -1,4 +1,4 @@
-// J7 boss fights of Blue, Brown, Pink, Green and Yellow: each fight from its intro through the
+// The boss fights of Blue, Brown, Pink, Green and Yellow: each fight from its intro through the
 // attacks the boss picks, hits both ways, to the death, the saved victory, the energy ball and the hub;
 // then, per boss, the attacks and summons that only higher levels (or other relics, the other arena
 // side) unlock.

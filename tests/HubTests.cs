@@ -1,5 +1,5 @@
-// J5 the hub: where a run starts (the statue, the intro, a save point), the in-between after a
-// win, and the floating head at a revive; J6 entering a kami's fight from its door.
+// The hub: where a run starts (the statue, the intro, a save point), the in-between after a
+// win, and the floating head at a revive; entering a kami's fight from its door.
 using System;
 using System.Collections.Generic;
 using System.Reflection;

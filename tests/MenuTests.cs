@@ -1,4 +1,4 @@
-// Jobs J1-J4 (boot, main menu, save slots, options) driven through the "Main Menu" scene host/ builds.
+// Boot, main menu, save slots and options, driven through the "Main Menu" scene host/ builds.
 using System.IO;
 using System.Linq;
 using FMODUnity;
@@ -17,7 +17,7 @@ public class MenuTests : MenuScene
     }
 
     [Fact]
-    public void J1_BootAppliesThePersistentSaveOrStartsFresh()
+    public void BootAppliesThePersistentSaveOrStartsFresh()
     {
         Start();
         Assert.Equal(DataSingleton.GameMode.Default, DataSingleton.CurrentGameMode);
@@ -41,7 +41,7 @@ public class MenuTests : MenuScene
     }
 
     [Fact]
-    public void J2_BootWarningCreditsSocialLinkAndQuit()
+    public void BootWarningCreditsSocialLinkAndQuit()
     {
         Start();
         Assert.True(Find("BootWarning").activeSelf);
@@ -82,7 +82,7 @@ public class MenuTests : MenuScene
     }
 
     [Fact]
-    public void J3_NewGameOnAnEmptySlotLoadsTheHub()
+    public void NewGameOnAnEmptySlotLoadsTheHub()
     {
         StartWithSaves(Dict());
         Click("Play");
@@ -99,7 +99,7 @@ public class MenuTests : MenuScene
     }
 
     [Fact]
-    public void J3_SavedSlotsShowTheirRunRageQuitSpendsARetryDeleteAndContinue()
+    public void SavedSlotsShowTheirRunRageQuitSpendsARetryDeleteAndContinue()
     {
         var run = Dict("savedTime", "125.5", "retriesLeft", "2", "defeatedKamiList", "0@3", "unlockedSkillList", "0@3", "savePointIndex", "4");
         var rageQuit = Dict("savedTime", "60", "retriesLeft", "3", "defeatedKamiList", "1", "savePointIndex", "2", "rageQuit", "1");
@@ -136,7 +136,7 @@ public class MenuTests : MenuScene
     }
 
     [Fact]
-    public void J3_HistoryRowsAndTheChainedHardModeSlot()
+    public void HistoryRowsAndTheChainedHardModeSlot()
     {
         StartWithSaves(Dict("historySlotsList", "1_0_300_2@5@7#2_1_4000_0@1@2@3@4@5@6@7@8@9@11", "deathModeLockList", "0@4@6"),
             (HardSlot, Dict("savedTime", "10", "retriesLeft", "1", "defeatedKamiList", "")));
@@ -174,7 +174,7 @@ public class MenuTests : MenuScene
     const int HardSlot = Scenes.HardModeSlot;
 
     [Fact]
-    public void J4_OptionsWriteTheirKeysAndSaveOnceOnLeaving()
+    public void OptionsWriteTheirKeysAndSaveOnceOnLeaving()
     {
         StartWithSaves(Dict());
         Click("OptionsButton", 40);

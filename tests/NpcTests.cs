@@ -1,4 +1,4 @@
-// Jobs J12 (summon economy and hub NPCs) and J13 (minigames), driven through the frame loop and
+// The summon economy, the hub NPCs and the minigames, driven through the frame loop and
 // the keyboard stand-in. Each test builds the Hub objects its NPC or minigame needs.
 using System;
 using UnityEngine;
@@ -47,7 +47,7 @@ public class NpcTests
         GameScene.Release(Key.E);
     }
 
-    // J12: a win earns the currency; the NPC home spends it on a summon sphere; the player's clap at
+    // A win earns the currency; the NPC home spends it on a summon sphere; the player's clap at
     // the sphere summons the NPC, and talking it through advances its state and unlocks its achievement.
     [Fact]
     public void WinEarnsCurrencySphereSummonsNpcWhoTalksAndAdvances()
@@ -90,7 +90,7 @@ public class NpcTests
         Assert.DoesNotContain("Exception", GameScene.Log);
     }
 
-    // J12 in Default mode the hub tops the currency up to one summon every frame (no win needed):
+    // In Default mode the hub tops the currency up to one summon every frame (no win needed):
     // the first visit's summon checks find none yet; on the next visit the first home's check
     // spends it and the second finds none; a frame later it is back for the visit after.
     [Fact]
@@ -124,7 +124,7 @@ public class NpcTests
         Assert.DoesNotContain("Exception", GameScene.Log);
     }
 
-    // J13 fishing: the spot by the pond starts the tanuki's minigame; a bite is answered with the
+    // Fishing: the spot by the pond starts the tanuki's minigame; a bite is answered with the
     // interact key, and holding it narrows the net around the fish. Pulling to one side lets the
     // fish escape (nothing saved); a catch lights its lantern, and the last fish gives the
     // achievement and the tanuki's fixed-lanterns state.
@@ -183,7 +183,7 @@ public class NpcTests
         Assert.DoesNotContain("Exception", GameScene.Log);
     }
 
-    // J13 fishing's quit path, timed by the fishing animator's events: the rod throw (its sound and
+    // Fishing's quit path, timed by the fishing animator's events: the rod throw (its sound and
     // splash) opens the quit window; the interact key then only reels in and throws again, and the
     // jump key reels in and ends the minigame with nothing saved.
     [Fact]
@@ -231,7 +231,7 @@ public class NpcTests
         Assert.DoesNotContain("Exception", GameScene.Log);
     }
 
-    // J12/J13 the priestess's targets: a target shows only while its entry of P:oldPriestTargetsList
+    // The priestess's targets: a target shows only while its entry of P:oldPriestTargetsList
     // is "1"; a bow arrow breaks it and saves the list. With all six broken the priestess, on the
     // next visit, tells so and her tanuki prank ends her quest with the achievement.
     [Fact]
@@ -308,7 +308,7 @@ public class NpcTests
         GameScene.Release(Key.L, 30);
     }
 
-    // J13 parry minigame: at the weasels' spot the wind blades come from both sides and above;
+    // The parry minigame: at the weasels' spot the wind blades come from both sides and above;
     // parrying the streak wins the achievement and the record; afterwards the run is endless with
     // the score board, and a blade that lands ends it, keeping the better record.
     [Fact]
@@ -353,7 +353,7 @@ public class NpcTests
         Assert.DoesNotContain("Exception", GameScene.Log);
     }
 
-    // J13 the cocoon: with a full set of skills, holding the attack at the caterpillar's cocoon
+    // The cocoon: with a full set of skills, holding the attack at the caterpillar's cocoon
     // sends the skills one by one into it; letting go early gives them all back, holding through
     // the charge energizes the cocoon (C:cocoonWasEnergized) and the skills stay given.
     [Fact]
@@ -394,7 +394,7 @@ public class NpcTests
         Assert.DoesNotContain("Exception", GameScene.Log);
     }
 
-    // J12 NPCs with their own rules: the priestess comes only after the tanuki, the pillar man
+    // NPCs with their own rules: the priestess comes only after the tanuki, the pillar man
     // never once the orange kami is beaten, and the training dummy's sphere needs no currency (a
     // kami met is enough) and drops any currency saved. The old lady, skipped through too often,
     // gets angry, shuts her doors and blacks out the screen.
@@ -450,7 +450,7 @@ public class NpcTests
         Assert.DoesNotContain("Exception", GameScene.Log);
     }
 
-    // J13 the tutorial foe: its dodge pop-up shows from the start; dodging its three teleporting
+    // The tutorial foe: its dodge pop-up shows from the start; dodging its three teleporting
     // attacks brings the drop from above, the attack pop-up in place of the dodge one, and its
     // vulnerable time, after which it attacks again; in the next one the player's hits kill it.
     [Fact]
@@ -502,7 +502,7 @@ public class NpcTests
         Assert.DoesNotContain("Exception", GameScene.Log);
     }
 
-    // J12/J13 the training dummy fight: each strong enough blow makes the dummy strike back; at 1
+    // The training dummy fight: each strong enough blow makes the dummy strike back; at 1
     // health its golden hand grabs the player and the monster shows; its next blow would kill, but
     // the pink gem's borrowed time frees the player, whose hits on the monster's body beat it: the
     // dummy is left headless (P:npcDummyState 3) with its achievement.
@@ -552,7 +552,7 @@ public class NpcTests
         Assert.DoesNotContain("Exception", GameScene.Log);
     }
 
-    // J12 talks that move an NPC on: the tanuki's first two talks open his fishing spot
+    // Talks that move an NPC on: the tanuki's first two talks open his fishing spot
     // (P:npcTanukiState 2), and each talk with the caterpillar sends it on to its next spot
     // (P:npcCaterpillarState).
     [Fact]
@@ -602,7 +602,7 @@ public class NpcTests
         Assert.DoesNotContain("Exception", GameScene.Log);
     }
 
-    // J12 NPCs won over by the player's skills: crouching with the frog (GREEN) by the wasted
+    // NPCs won over by the player's skills: crouching with the frog (GREEN) by the wasted
     // drunkard heals him instead of the player, who is at full health, sobering him; a yellow
     // dash (the blink) near the peeking giant blinds him, saved as his eyepatch.
     [Fact]
@@ -642,7 +642,7 @@ public class NpcTests
         Assert.DoesNotContain("Exception", GameScene.Log);
     }
 
-    // J12 the purple decoy splits what NPCs watch: the eyes in the wall each follow the nearest
+    // The purple decoy splits what NPCs watch: the eyes in the wall each follow the nearest
     // of player and decoy, so with the decoy left of the left door and the player right of the
     // right one both doors slide open (the tanuki behind them: P:npcWallEyesState saved empty);
     // the fan man, facing the decoy, lets the player walk round to his back and knock his fan off.
@@ -689,7 +689,7 @@ public class NpcTests
         Assert.DoesNotContain("Exception", GameScene.Log);
     }
 
-    // J12 the owl boy, talked to before (post first talk), turns into the owl at his shadow; the
+    // The owl boy, talked to before (post first talk), turns into the owl at his shadow; the
     // owl follows the player, and led to an ascension spot it flies up, leaving his coat there
     // (P:npcOwlBoyState for that spot) with the achievement.
     [Fact]
@@ -713,7 +713,7 @@ public class NpcTests
         Assert.DoesNotContain("Exception", GameScene.Log);
     }
 
-    // J12 the hat ghost, done scaring (saved jumpscare), can be spooked back: coming up to him
+    // The hat ghost, done scaring (saved jumpscare), can be spooked back: coming up to him
     // plays his spookable moment, and a slam (BROWN) landing by him then frightens him
     // (P:npcShunobonState spooked) with the achievement.
     [Fact]
@@ -742,7 +742,7 @@ public class NpcTests
         Assert.DoesNotContain("Exception", GameScene.Log);
     }
 
-    // J12 the moon rabbit falls only to jade: once the player is hurt, the basic attack throws a
+    // The moon rabbit falls only to jade: once the player is hurt, the basic attack throws a
     // jade projectile (JADE) whose touch fells him (P:npcMoonRabbitState post_achievement, with
     // the achievement); his last words close by themselves and the moon shows.
     [Fact]
@@ -770,7 +770,7 @@ public class NpcTests
         Assert.DoesNotContain("Exception", GameScene.Log);
     }
 
-    // J12 the busy runner: standing past the end of his run, the player strikes him each time he
+    // The busy runner: standing past the end of his run, the player strikes him each time he
     // comes to turn; every hit speeds him up (a stack) and sends him off the player's way, and
     // enough stacks before he can run into the player make him fall, saved as his exercise.
     [Fact]
@@ -805,7 +805,7 @@ public class NpcTests
         Assert.DoesNotContain("Exception", GameScene.Log);
     }
 
-    // J12 the lion statues: the sword only makes the lone right statue flinch; the spear's thrust
+    // The lion statues: the sword only makes the lone right statue flinch; the spear's thrust
     // (BLUE) pushes it along to its mate, and the pair reunited (P:npcLionStatuesState together)
     // gives the achievement and starts their emoji talk.
     [Fact]
@@ -841,7 +841,7 @@ public class NpcTests
         Assert.DoesNotContain("Exception", GameScene.Log);
     }
 
-    // J12 the vengeful spirit surges by the player and strikes; a dodge roll through its strike
+    // The vengeful spirit surges by the player and strikes; a dodge roll through its strike
     // readies the red scythe, whose hit on it starts the execution; the execution's blow frees
     // it (P:npcVengefulSpiritState ascended) with its achievement.
     [Fact]
@@ -883,7 +883,7 @@ public class NpcTests
         Assert.DoesNotContain("Exception", GameScene.Log);
     }
 
-    // J12 the pillar man, summoned before the orange kami fell (saved annoyed), is peaceful once
+    // The pillar man, summoned before the orange kami fell (saved annoyed), is peaceful once
     // it has fallen; talking his peaceful talk through gives his achievement, saved as 3.
     [Fact]
     public void PillarManAtPeaceAfterOrangeKamiGivesAchievement()
@@ -915,7 +915,7 @@ public class NpcTests
         Assert.DoesNotContain("Exception", GameScene.Log);
     }
 
-    // J12 the dog (there in Normal mode): interacting walks the player to its side to pet it; the
+    // The dog (there in Normal mode): interacting walks the player to its side to pet it; the
     // pet ends with the dog's bark and its achievement.
     [Fact]
     public void PettingTheDogUnlocksItsAchievement()

@@ -1,4 +1,4 @@
-// J8: the player's movement, combat and skills, in the hub as "Hub" holds the player, its
+// The player's movement, combat and skills, in the hub as "Hub" holds the player, its
 // ground, walls and ledges, and the training dummy.
 using System;
 using System.Collections.Generic;
