@@ -63,12 +63,8 @@ public class BossBlueMarkScript : MonoBehaviour {
         // returns the mark to the pool.
         BlueMarkStacks--;
 
-        if (BlueMarkStacks <= 0) {
-            markIsDealingDamage = true;
-        }
-        else { // setting variables to exit the trigger and apply the new damage eventually
-            markIsDealingDamage = true;
-        }
+        // setting variables to exit the trigger and apply the new damage eventually
+        markIsDealingDamage = true;
 
         // Spawning a new cut
         bossBlue.ActivateObjectFromPool(bossBlue.bossBlueData.phantomCutObj, bossBlue.Player.playerPositionVirtual.position,
