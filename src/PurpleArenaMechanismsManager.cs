@@ -119,8 +119,16 @@ public class PurpleArenaMechanismsManager : MonoBehaviour
     public void SetMechanismsToDefault(bool deactivateSecondary)
     {
         AudioSingletonScript.Instance.SetGlobalParameterByName("purple_mechanism", 0);
+        if (currentTween != null)
+        {
+            currentTween.Kill();
+        }
         currentTween = DOTween.To(() => PurpleMechanismsMovementScript.currentMovementSpeedMultiplier, x => PurpleMechanismsMovementScript.currentMovementSpeedMultiplier = x, bossPurple.CurrentMechanismsDefaultRate, 1).SetEase(Ease.Linear).OnComplete(() => { currentTween = null; });
 
+        if (currentTween2 != null)
+        {
+            currentTween2.Kill();
+        }
         if (deactivateSecondary)
         {
             currentTween2 = DOTween.To(() => PurpleMechanismsMovementScript.currentSecondaryMultiplier, x => PurpleMechanismsMovementScript.currentSecondaryMultiplier = x, 0, 1).SetEase(Ease.Linear).OnComplete(() =>
