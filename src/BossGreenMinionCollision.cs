@@ -29,7 +29,7 @@ public class BossGreenMinionCollision : MonoBehaviour
 
     private void OnCollisionEnter2D(Collision2D collision)
     { /// metodo interno que se passa algum objeto pelo rigidbody inicia a invocacao do metodo visto na linha anterior
-        if (collision.collider.gameObject.layer == 8)
+        if (collision.collider.gameObject.layer == (int)GameMaster.Layers.GroundLayer)
         { /// se a camada do collider for igual a 8 verifique se esta no chao
             VerifyIfGrounded(collision.collider);
         }
@@ -37,7 +37,7 @@ public class BossGreenMinionCollision : MonoBehaviour
 
     private void OnCollisionStay2D(Collision2D collision)
     {
-        if (collision.collider.gameObject.layer == 8)
+        if (collision.collider.gameObject.layer == (int)GameMaster.Layers.GroundLayer)
         { /// se a camada do colisor for igual a 8 verifique se esta no chao
             VerifyIfGrounded(collision.collider);
         }
@@ -45,7 +45,7 @@ public class BossGreenMinionCollision : MonoBehaviour
 
     private void OnCollisionExit2D(Collision2D collision)
     {
-        if (collision.collider.gameObject.layer == 8)
+        if (collision.collider.gameObject.layer == (int)GameMaster.Layers.GroundLayer)
         {
             IsGrounded = false;
         }

@@ -89,7 +89,7 @@ public class BossPurpleHitboxScript : MonoBehaviour
             }
             // Layer 8 with the wall tag marks arena walls. ElephantGunCanBeInterrupted is cleared
             // first so the wall impact runs only once.
-            if (collision.gameObject.layer == 8 && collision.CompareTag("WallTag"))
+            if (collision.gameObject.layer == (int)GameMaster.Layers.GroundLayer && collision.CompareTag("WallTag"))
             {
                 if (bossPurple.BossPurpleSM.CurrentState == bossPurple.BossPurpleAttack8 && bossPurple.BossPurpleAttack8.ElephantGunCanBeInterrupted)
                 {

@@ -159,7 +159,7 @@ public class CyanFollowProjectile : MonoBehaviour // Script for projectiles that
                     }
                 }
             }
-            else if(collision.gameObject.layer == 8) // Explodes when hits ground
+            else if(collision.gameObject.layer == (int)GameMaster.Layers.GroundLayer) // Explodes when hits ground
             {
                 Explode();
             }

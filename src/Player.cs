@@ -1248,7 +1248,7 @@ public class Player : MonoBehaviour, IDamageable
     {
         // Layer 8 is the only layer that runs the ground check, and only while the player is not
         // grounded.
-        if (!IsGrounded && collision.collider.gameObject.layer == 8)
+        if (!IsGrounded && collision.collider.gameObject.layer == (int)GameMaster.Layers.GroundLayer)
         {
             VerifyIfGrounded(collision.collider);
         }
@@ -1256,7 +1256,7 @@ public class Player : MonoBehaviour, IDamageable
     private void OnCollisionStay2D(Collision2D collision)
     {
 
-        if (!IsGrounded && collision.collider.gameObject.layer == 8)
+        if (!IsGrounded && collision.collider.gameObject.layer == (int)GameMaster.Layers.GroundLayer)
         {
             VerifyIfGrounded(collision.collider);
         }
@@ -1264,7 +1264,7 @@ public class Player : MonoBehaviour, IDamageable
     }
     private void OnCollisionExit2D(Collision2D collision)
     {
-        if (!IsGrounded && collision.collider.gameObject.layer == 8)
+        if (!IsGrounded && collision.collider.gameObject.layer == (int)GameMaster.Layers.GroundLayer)
         {
             VerifyIfGrounded(collision.collider);
         }

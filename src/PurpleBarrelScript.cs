@@ -145,7 +145,7 @@ public class PurpleBarrelScript : MonoBehaviour, IDamageable
 
     private void OnTriggerEnter2D(Collider2D collision)
     {
-        if (collision.gameObject.layer == 8) //Ground
+        if (collision.gameObject.layer == (int)GameMaster.Layers.GroundLayer) //Ground
         {
             Vector2 hitPoint = collision.ClosestPoint(hitbox.bounds.center);
             float rotationZValue;

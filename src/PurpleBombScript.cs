@@ -189,7 +189,7 @@ public class PurpleBombScript : MonoBehaviour
                 }
             }
         }
-        else if (!firstTweenIsActive && rotationCounter == 0 && collision.gameObject.layer == 8)
+        else if (!firstTweenIsActive && rotationCounter == 0 && collision.gameObject.layer == (int)GameMaster.Layers.GroundLayer)
         {
             rb.gravityScale = 0;
             rb.velocity = Vector2.zero;

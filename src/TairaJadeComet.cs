@@ -87,7 +87,7 @@ public class TairaJadeComet : MonoBehaviour
             }
         }
 
-        else if (!isExploding && collision.gameObject.layer == 8)
+        else if (!isExploding && collision.gameObject.layer == (int)GameMaster.Layers.GroundLayer)
         {
             Explode();
         }

@@ -65,7 +65,7 @@ public class TairaJadeProjectile : MonoBehaviour
             }
         } 
         
-        else if (!isExploding && collision.gameObject.layer == 8)
+        else if (!isExploding && collision.gameObject.layer == (int)GameMaster.Layers.GroundLayer)
         {
             Explode();
         }

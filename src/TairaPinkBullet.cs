@@ -139,7 +139,7 @@ public class TairaPinkBullet : MonoBehaviour
                 alreadyHit = true;
             }
         }
-        else if (thisBulletType == TairaBulletType.basicBullet && (collision.gameObject.layer == 8 || collision.CompareTag("WallTag") || collision.CompareTag("GroundTag")))
+        else if (thisBulletType == TairaBulletType.basicBullet && (collision.gameObject.layer == (int)GameMaster.Layers.GroundLayer || collision.CompareTag("WallTag") || collision.CompareTag("GroundTag")))
         {
             ReturnToPool();
         }

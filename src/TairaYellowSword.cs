@@ -328,7 +328,7 @@ public class TairaYellowSword : MonoBehaviour, IDamageable
         {
             // Layers 8 and 21 are the surfaces that trigger the splash and the rise for the second
             // thrust.
-            if (collision.gameObject.layer == 8 || collision.gameObject.layer == 21)
+            if (collision.gameObject.layer == (int)GameMaster.Layers.GroundLayer || collision.gameObject.layer == 21)
             {
                 // The active splash object guards against re-triggering until the sword is pooled
                 // again.

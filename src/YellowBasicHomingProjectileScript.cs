@@ -235,7 +235,7 @@ public class YellowBasicHomingProjectileScript : MonoBehaviour
             {
                 // Layer 8 contact explodes the shot except while heading to the mirror or just
                 // after a reflect.
-                if (collision.gameObject.layer == 8 && Time.time >= reflectTime + bossYellow.bossYellowData.mirrorReflectIgnoreGroundAddedTime)
+                if (collision.gameObject.layer == (int)GameMaster.Layers.GroundLayer && Time.time >= reflectTime + bossYellow.bossYellowData.mirrorReflectIgnoreGroundAddedTime)
                 {
                     Explode();
                 }

@@ -376,7 +376,7 @@ public class YellowJewelChildScript : MonoBehaviour
     private void OnTriggerStay2D(Collider2D collision)
     {
         // Only layer 8 colliders and other jewels on layer 20 bounce the jewel.
-        if (collision.gameObject.layer == 8 || (collision.gameObject.layer == 20 && collision.gameObject.CompareTag("YellowJewelTag")))
+        if (collision.gameObject.layer == (int)GameMaster.Layers.GroundLayer || (collision.gameObject.layer == 20 && collision.gameObject.CompareTag("YellowJewelTag")))
         {
             if (bossYellow.yellowJewels.ricochetIsActive && groundCollider.enabled && transform.parent == null)
             {

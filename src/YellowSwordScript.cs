@@ -522,7 +522,7 @@ public class YellowSwordScript : MonoBehaviour
     {
         // Removal checks layer 8 while adding checks GroundTag; a ground collider on another layer
         // stays in the list.
-        if (collision.gameObject.layer == 8 && this.groundColliderList.Contains(collision))
+        if (collision.gameObject.layer == (int)GameMaster.Layers.GroundLayer && this.groundColliderList.Contains(collision))
         {
             this.groundColliderList.Remove(collision);
         }
