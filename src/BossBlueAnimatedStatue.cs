@@ -186,7 +186,7 @@ public class BossBlueAnimatedStatue : MonoBehaviour {
 
                 hitTarget.TakeHit(99, dir, bossBlue.BossCurrentEffect, null);
             }
-            else if (collision.gameObject.layer == 10) {
+            else if (collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer) {
                 // The player is hit at most once per activation; other targets can be hit on every
                 // stay.
                 if (!collision.gameObject.CompareTag("PlayerTag") || !alreadyHitPlayer) {

@@ -38,7 +38,7 @@ public class BossBlueHitboxScript : MonoBehaviour {
 
                 hitTarget.TakeHit(99, dir, bossBlue.BossCurrentEffect, null);
             }
-            else if (collision.gameObject.layer == 10) { // HarmfulObjectsLayerMask
+            else if (collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer) { // HarmfulObjectsLayerMask
                 // Avoiding multiple hits in the same frame for our player if we are not using the special hitbox method (we are not in the spinningKick method)
                 if (!collision.gameObject.CompareTag("PlayerTag") || bossBlue.NewAttackWithHitbox) {
 

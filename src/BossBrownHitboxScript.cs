@@ -25,7 +25,7 @@ public class BossBrownHitboxScript : MonoBehaviour
         {
             // Layer 8 always passes; layer 10 non-player objects always pass; the player passes
             // only on a fresh attack that has not yet hit through the super slam or the slam rock.
-            if ((collision.gameObject.layer == 10 && ((!collision.gameObject.CompareTag("PlayerTag") || (bossBrown.NewAttackWithHitbox && !BossBrownAttack6.playerAlreadyTookDamageToSuperSlam && !BossBrownSlamRockScript.slamAlreadyHit)))) || collision.gameObject.layer == (int)GameMaster.Layers.GroundLayer)
+            if ((collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer && ((!collision.gameObject.CompareTag("PlayerTag") || (bossBrown.NewAttackWithHitbox && !BossBrownAttack6.playerAlreadyTookDamageToSuperSlam && !BossBrownSlamRockScript.slamAlreadyHit)))) || collision.gameObject.layer == (int)GameMaster.Layers.GroundLayer)
             {
                 if (collision.gameObject.CompareTag("PlayerTag"))
                 {

@@ -23,7 +23,7 @@ public class BossBrownMonolithHitboxScript : MonoBehaviour
     {
         IDamageable hit = collision.GetComponent<IDamageable>();
 
-        if (collision.gameObject.layer == 10 && hit != null)
+        if (collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer && hit != null)
         { 
             if (!collision.CompareTag("PlayerTag") || (newAttack && monolithRubbleCanDealDamageToPlayer))
             {

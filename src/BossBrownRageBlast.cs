@@ -30,7 +30,7 @@ public class BossBrownRageBlast : MonoBehaviour
         {
             // Non-player targets on layer 10 are hit on every stay callback; the player is hit
             // only until the first contact.
-            if (collision.gameObject.layer == 10 && (!collision.CompareTag("PlayerTag") || !alreadyPassedThroughPlayer))
+            if (collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer && (!collision.CompareTag("PlayerTag") || !alreadyPassedThroughPlayer))
             {
                 int attackDirection;
 

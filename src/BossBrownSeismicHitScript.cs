@@ -240,7 +240,7 @@ public class BossBrownSeismicHitScript : MonoBehaviour
     {
         IDamageable damageable = collision.GetComponent<IDamageable>();
 
-        if (collision.gameObject.layer == 10 && damageable != null)
+        if (collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer && damageable != null)
         {
             // Non-player targets are hit every stay callback; the player only until one hit lands
             // in this activation.

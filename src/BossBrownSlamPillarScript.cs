@@ -56,7 +56,7 @@ public class BossBrownSlamPillarScript : MonoBehaviour
         {
             // For the player, this pillar must not have hit yet and the attack-wide flag must be
             // clear, so overlapping pillars cannot stack hits.
-            if (collision.gameObject.layer == 10 && (!collision.CompareTag("PlayerTag") || ((!alreadyHit) && (!BossBrownAttack6.playerAlreadyTookDamageToSuperSlam))))
+            if (collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer && (!collision.CompareTag("PlayerTag") || ((!alreadyHit) && (!BossBrownAttack6.playerAlreadyTookDamageToSuperSlam))))
             {
                 int attackDirection;
 

@@ -23,7 +23,7 @@ public class BossBrownSlamRockScript : MonoBehaviour
 
         if (damageable != null)
         {
-            if (collision.gameObject.layer == 10 && (!collision.gameObject.CompareTag("PlayerTag") || !slamAlreadyHit))
+            if (collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer && (!collision.gameObject.CompareTag("PlayerTag") || !slamAlreadyHit))
             {
                 if (collision.gameObject.CompareTag("PlayerTag"))
                 {

@@ -66,7 +66,7 @@ public class BossGreenBeetleProjectile : MonoBehaviour
 
             // Only layer 10 can be damaged. The player is hit only while NewAttack is set, so
             // after one projectile lands, the rest of that attack pass through the player.
-            if (target != null && collision.gameObject.layer == 10 && (!collision.gameObject.CompareTag("PlayerTag") || bigBeetle.NewAttack))
+            if (target != null && collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer && (!collision.gameObject.CompareTag("PlayerTag") || bigBeetle.NewAttack))
             {
                 if (collision.gameObject.CompareTag("PlayerTag"))
                 {

@@ -13,7 +13,7 @@ public class BossGreenBigBeetleHitboxScript : MonoBehaviour
         {
             // Only objects on layer 10; the player is hit once per attack via NewAttack, while
             // other damageables are hit every physics step they overlap.
-            if (collision.gameObject.layer == 10 && (!collision.gameObject.CompareTag("PlayerTag") || greenBigBeetle.NewAttack))
+            if (collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer && (!collision.gameObject.CompareTag("PlayerTag") || greenBigBeetle.NewAttack))
             {
                 if (collision.CompareTag("PlayerTag"))
                 {

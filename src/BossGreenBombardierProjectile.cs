@@ -106,7 +106,7 @@ public class BossGreenBombardierProjectile : MonoBehaviour
         if (canDealDamage)
         {
             IDamageable thisIDamageable = collision.GetComponent<IDamageable>();
-            if (collision.gameObject.layer == 10 && thisIDamageable != null)
+            if (collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer && thisIDamageable != null)
             {
                 // The player can be damaged only once per throw; other damageables on layer 10 can
                 // be hit on every stay callback.

@@ -19,7 +19,7 @@ public class BossGreenHornetHitboxScript : MonoBehaviour
     {
         IDamageable hitObject = collision.GetComponent<IDamageable>();
         // Only objects on layer 10 take damage.
-        if (hitObject != null && collision.gameObject.layer == 10)
+        if (hitObject != null && collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer)
         {
             if (!collision.CompareTag("PlayerTag") || newAttack)
             {

@@ -11,7 +11,7 @@ public class BossGreenMantisCounterColliderScript : MonoBehaviour
 
     private void OnTriggerStay2D(Collider2D collision)
     {
-        if (collision.gameObject.layer == 10 && collision.gameObject.CompareTag(GameMaster.CurrentTargetForEnemiesList[0].tag))
+        if (collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer && collision.gameObject.CompareTag(GameMaster.CurrentTargetForEnemiesList[0].tag))
         {
             if (!collision.gameObject.CompareTag("PlayerTag") || (collision.gameObject.CompareTag("PlayerTag") && (GameMaster.playerStaticRef.StateMachine.CurrentState != GameMaster.playerStaticRef.DodgeRollState || !PlayerDodgeRollState.playerIsMoving)))
             {

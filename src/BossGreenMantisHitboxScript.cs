@@ -9,7 +9,7 @@ public class BossGreenMantisHitboxScript : MonoBehaviour
     {
         IDamageable collisionHit = collision.GetComponent<IDamageable>();
 
-        if (collisionHit != null && collision.gameObject.layer == 10)
+        if (collisionHit != null && collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer)
         {
             // Non-player targets take a hit on every physics step they stay inside; the player
             // only while NewAttack is set, so one attack hits the player once.

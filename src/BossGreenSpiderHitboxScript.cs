@@ -16,7 +16,7 @@ public class BossGreenSpiderHitboxScript : MonoBehaviour
         IDamageable damageableObject = collision.GetComponent<IDamageable>();
         if (damageableObject != null)
         {
-            if (collision.gameObject.layer == 10) // "Hittable" layermask
+            if (collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer) // "Hittable" layermask
             {
                 if (!collision.CompareTag("PlayerTag") || greenSpider.NewAttack)
                 {

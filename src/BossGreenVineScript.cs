@@ -63,7 +63,7 @@ public class BossGreenVineScript : MonoBehaviour
         IDamageable damageableObject = collision.GetComponent<IDamageable>();
         if (damageableObject != null)
         {
-            if (collision.gameObject.layer == 10) // "Hittable" layermask
+            if (collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer) // "Hittable" layermask
             {
                 // Non-player targets are hit on every overlapping physics step; the player only
                 // once per activation.

@@ -62,7 +62,7 @@ public class BossOrangeCollapseObjScript : MonoBehaviour
 
         if (targetDamageable != null)
         {
-            if (collision.gameObject.layer == 10) // Player
+            if (collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer) // Player
             {
                 // Non-player damageables on the player layer can be hit repeatedly; the real
                 // player is only hit once per drop.

@@ -15,7 +15,7 @@ public class BossOrangeHitboxScript : MonoBehaviour
     {
         IDamageable targetDamageable = collision.GetComponent(typeof(IDamageable)) as IDamageable;
 
-        if (targetDamageable != null && collision.gameObject.layer == 10)
+        if (targetDamageable != null && collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer)
         {
             // The player is only damaged when a new attack has armed the hitbox; other damageables
             // are hit every stay.

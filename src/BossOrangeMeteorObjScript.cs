@@ -29,7 +29,7 @@ public class BossOrangeMeteorObjScript : MonoBehaviour
     {
         IDamageable targetDamageable = collision.GetComponent(typeof(IDamageable)) as IDamageable;
 
-        if (targetDamageable != null && collision.gameObject.layer == 10)
+        if (targetDamageable != null && collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer)
         {
             if (!collision.CompareTag("PlayerTag") || !alreadyHit)
             {

@@ -305,7 +305,7 @@ public class BossPinkBasicBulletScript : MonoBehaviour, IDamageable
     {
         // Entering layer 10 only explodes a walking cat; damage for all types is handled in
         // OnTriggerStay2D.
-        if (thisBulletType == pinkBulletType.WalkingCat && collision.gameObject.layer == 10 && !isExploding)
+        if (thisBulletType == pinkBulletType.WalkingCat && collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer && !isExploding)
         {
             Explode();
         }
@@ -319,7 +319,7 @@ public class BossPinkBasicBulletScript : MonoBehaviour, IDamageable
 
         //Damaging Part
 
-        if (collision.gameObject.layer == 10 && damageableComponent != null)
+        if (collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer && damageableComponent != null)
         {
             // Non-player targets are hit every stay frame; the player only until alreadyHitPlayer
             // is set.

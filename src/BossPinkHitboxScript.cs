@@ -15,7 +15,7 @@ public class BossPinkHitboxScript : MonoBehaviour
     {
         IDamageable damageableComponent = collision.GetComponent<IDamageable>();
 
-        if (damageableComponent != null && collision.gameObject.layer == 10)
+        if (damageableComponent != null && collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer)
         {
             // The player is hit at most once per boss attack; NewAttackWithHitbox is cleared on a
             // registered hit.

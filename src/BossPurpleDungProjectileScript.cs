@@ -68,7 +68,7 @@ public class BossPurpleDungProjectileScript : MonoBehaviour
 
         // Layer 10 holds targets that can take damage. The player is hit only once per shot; other
         // targets can be hit on every stay callback.
-        if (collision.gameObject.layer == 10 && damageable != null)
+        if (collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer && damageable != null)
         {
             if (!collision.CompareTag("PlayerTag") || !alreadyHit)
             {

@@ -28,7 +28,7 @@ public class BossPurpleHitboxScript : MonoBehaviour
         {
             IDamageable damageable = collision.GetComponent<IDamageable>();
 
-            if (collision.gameObject.layer == 10 && damageable != null)
+            if (collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer && damageable != null)
             {
                 // NewAttackWithHitbox allows one player hit per attack and is cleared once a hit
                 // is landed.

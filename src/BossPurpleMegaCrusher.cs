@@ -217,7 +217,7 @@ public class BossPurpleMegaCrusher : MonoBehaviour
         if (_hasDamageable)
         {
             // Dano
-            if (collision.gameObject.layer == 10 && (!collision.CompareTag("PlayerTag") || Time.time >= lastPlayerHitTime + BossPurple.mainBossPurple.bossPurpleData.megaCrusherPlayerDamageDelay))
+            if (collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer && (!collision.CompareTag("PlayerTag") || Time.time >= lastPlayerHitTime + BossPurple.mainBossPurple.bossPurpleData.megaCrusherPlayerDamageDelay))
             {
                 if (isFalling)
                 {

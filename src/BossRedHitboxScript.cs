@@ -15,7 +15,7 @@ public class BossRedHitboxScript : MonoBehaviour
     {
         IDamageable iDamageableComponent = collision.GetComponent<IDamageable>();
 
-        if (iDamageableComponent != null && collision.gameObject.layer == 10) //La capa hit
+        if (iDamageableComponent != null && collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer) //La capa hit
         {
             // Non-player targets are hit on every overlap frame, but the player only once per
             // attack, while NewAttackWithHitbox is set.

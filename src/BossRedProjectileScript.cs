@@ -120,7 +120,7 @@ public class BossRedProjectileScript : MonoBehaviour
         if (damageableObject != null)
         {
             // If is player
-            if (collision.gameObject.layer == 10)
+            if (collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer)
             {
                 // If not an old hit on player
                 if (!collision.CompareTag("PlayerTag") || newAttack)

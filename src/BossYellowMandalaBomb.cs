@@ -39,7 +39,7 @@ public class BossYellowMandalaBomb : MonoBehaviour
     private void OnTriggerStay2D(Collider2D collision)
     {
         IDamageable damageable = collision.GetComponent<IDamageable>();
-        if (damageable != null && collision.gameObject.layer == 10) //Check if can be hit and is player layer
+        if (damageable != null && collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer) //Check if can be hit and is player layer
         {
             if (!collision.CompareTag("PlayerTag") || !alreadyHit) //Player can only take 1 hit
             {

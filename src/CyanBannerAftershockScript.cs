@@ -27,7 +27,7 @@ public class CyanBannerAftershockScript : MonoBehaviour
     private void OnTriggerStay2D(Collider2D collision)
     {
         IDamageable target = collision.GetComponent<IDamageable>();
-        if (GameMaster.IsFightingBoss && collision.gameObject.layer == 10 && target != null)
+        if (GameMaster.IsFightingBoss && collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer && target != null)
         {
             // Non-player targets are not gated; limiting how often they take a hit is left to
             // TakeHit.

@@ -180,7 +180,7 @@ public class CyanBannerScript : MonoBehaviour     // Script for a banner that th
     {
         IDamageable target = collision.GetComponent<IDamageable>();
 
-        if (collision.gameObject.layer == 10 && target != null) // Hitting an enemy
+        if (collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer && target != null) // Hitting an enemy
         {
             // Non-player targets are hit every physics step while overlapping; the player is hit
             // at most once per enable through newAttack.

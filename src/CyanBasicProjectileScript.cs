@@ -76,7 +76,7 @@ public class CyanBasicProjectileScript : MonoBehaviour // Script for a basic hom
     {
         IDamageable target = collision.GetComponent<IDamageable>(); // Checks if it's damageable object
 
-        if (collision.gameObject.layer == 10 && target != null) // Damage logic if it's an enemy
+        if (collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer && target != null) // Damage logic if it's an enemy
         {
             if (collision.gameObject.CompareTag("PlayerTag") == false || alreadyHit == false)
             {

@@ -29,7 +29,7 @@ public class CyanDoveRisingScript : MonoBehaviour   // Script for a prefab attac
     {
         IDamageable target = collision.GetComponent<IDamageable>(); // Checks only if it's a damageable object (to exclude any other object that may enter these trigger)
 
-        if (target != null && collision.gameObject.layer == 10) // Hitting an enemy and object is damageable
+        if (target != null && collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer) // Hitting an enemy and object is damageable
         {
             // The player is hit only when the boss's TrapRisingCanDealDamage flag is on, and once
             // per enable; other targets are hit every step.

@@ -125,7 +125,7 @@ public class CyanFollowProjectile : MonoBehaviour // Script for projectiles that
 
             // Targets on layer 10 are damaged; layer 8 (ground) makes it explode; anything else is
             // ignored.
-            if (target != null && collision.gameObject.layer == 10) // Hitting an enemy and object is damageable
+            if (target != null && collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer) // Hitting an enemy and object is damageable
             {
                 if (collision.gameObject.CompareTag("PlayerTag") == false || alreadyHitPlayer == false)
                 {

@@ -39,7 +39,7 @@ public class CyanWindPrefabsScript : MonoBehaviour
     {
         IDamageable collisionDamageable = collision.GetComponent<IDamageable>();
         // Only objects on physics layer 10 that implement IDamageable are affected.
-        if(collision.gameObject.layer == 10 && collisionDamageable != null)
+        if(collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer && collisionDamageable != null)
         {
             if(!collision.gameObject.CompareTag("PlayerTag")||newAttack)
             {

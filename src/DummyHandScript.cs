@@ -236,7 +236,7 @@ public class DummyHandScript : MonoBehaviour, IDamageable
             IDamageable damageable = collision.GetComponent<IDamageable>();
 
             // If currently targetting a damageable enemy layer
-            if (damageable != null && collision.gameObject.layer == 10)
+            if (damageable != null && collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer)
             {
                 if (collision.gameObject.CompareTag("PlayerTag") == false || alreadyHitPlayer == false)
                 {

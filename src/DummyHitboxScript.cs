@@ -21,7 +21,7 @@ public class DummyHitboxScript : MonoBehaviour
         IDamageable damageable = collision.GetComponent<IDamageable>();
 
         // If currently targetting a damageable enemy layer
-        if (damageable != null && collision.gameObject.layer == 10)
+        if (damageable != null && collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer)
         {
             // Only apply damage if hitting anything that is not the player, because damaging phantom is already done by attack hit manager with the knockback hand swipe
             // Or only apply damage if phantom hasn't been hit by a player yet in the current attack (like with a casted swipe)

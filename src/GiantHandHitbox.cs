@@ -22,7 +22,7 @@ public class GiantHandHitbox : MonoBehaviour
     {
         IDamageable collisionDamageableComponent = collision.GetComponent<IDamageable>();
 
-        if (collisionDamageableComponent != null && collision.gameObject.layer == 10)
+        if (collisionDamageableComponent != null && collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer)
         {
             // Other targets take a hit on every stay frame; the player only until the first hit
             // that lands.

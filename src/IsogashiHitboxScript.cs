@@ -36,7 +36,7 @@ public class IsogashiHitboxScript : MonoBehaviour, IDamageable
         if (isogashiScript.CurrentStacks > 0)
         {
             IDamageable target = collision.GetComponent<IDamageable>();
-            if (collision.gameObject.layer == 10 && target != null)
+            if (collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer && target != null)
             {
                 // Non-player targets are hit every stay frame; the player only once per pass until
                 // AlreadyHit is cleared.

@@ -127,7 +127,7 @@ public class OrangeWaterObjScript : MonoBehaviour
 
         // Only objects on physics layer 10 that implement IDamageable can be damaged. A match on
         // this branch returns early and skips the wall check below it.
-        if (hitIdamageable != null && collision.gameObject.layer == 10)
+        if (hitIdamageable != null && collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer)
         {
             // Non-player damageables are hit on every stay tick. The player is hit only while this
             // object and the shared flag both still allow it.

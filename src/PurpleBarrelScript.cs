@@ -177,7 +177,7 @@ public class PurpleBarrelScript : MonoBehaviour, IDamageable
     {
         IDamageable target = collision.GetComponent<IDamageable>();
 
-        if (barrelCanDealDamage && collision.gameObject.layer == 10 && target != null) //Player
+        if (barrelCanDealDamage && collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer && target != null) //Player
         {
             // Other damageables are hit on every frame of overlap. The player is hit at most once
             // per overlap, until OnTriggerExit2D clears alreadyHit.

@@ -154,7 +154,7 @@ public class PurpleBombScript : MonoBehaviour
         {
             IDamageable damageable = collision.GetComponent<IDamageable>();
 
-            if (collision.gameObject.layer == 10 && damageable != null)
+            if (collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer && damageable != null)
             {
                 if ((!collision.CompareTag("PlayerTag")  || newAttack)) //player can only take one hit per attack, because he doesnt always leave it right away, enemies can be double hit if hitbox is left and re-entered
                 {

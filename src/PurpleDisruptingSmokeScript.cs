@@ -17,7 +17,7 @@ public class PurpleDisruptingSmokeScript : MonoBehaviour
     {
         // The push waits until the player can take a hit, so a stunned or invulnerable player
         // entering the smoke is pushed once that ends, if still inside.
-        if (!alreadyPushed && collision.gameObject.layer == 10 && BossPurple.mainBossPurple.Player.CanTakeHit)
+        if (!alreadyPushed && collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer && BossPurple.mainBossPurple.Player.CanTakeHit)
         {
             alreadyPushed = true;
             PushPlayer();

@@ -24,7 +24,7 @@ public class PurpleSpinAttackTrailScript : MonoBehaviour
         if (damageable != null)
         {
             // Only colliders on layer 10 are damaged.
-            if (collision.gameObject.layer == 10)
+            if (collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer)
             {
                 if (!collision.CompareTag("PlayerTag") || newAttack)
                 {

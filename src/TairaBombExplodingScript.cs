@@ -182,7 +182,7 @@ public class TairaPurpleBomb : MonoBehaviour
         if (isExploding)
         {
             IDamageable hit = collision.GetComponent<IDamageable>();
-            if (collision.gameObject.layer == 10 && hit != null && (!collision.CompareTag("PlayerTag") || newAttack == true))
+            if (collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer && hit != null && (!collision.CompareTag("PlayerTag") || newAttack == true))
             {
                 if (collision.gameObject.CompareTag("PlayerTag"))
                 {
@@ -650,7 +650,7 @@ public class TairaRedProjectile : MonoBehaviour
         if (!destroyed)
         {
             IDamageable hit = collision.GetComponent<IDamageable>();
-            if (hit != null && collision.gameObject.layer == 10)
+            if (hit != null && collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer)
             {
                 if (!collision.CompareTag("PlayerTag") || newAttack == true)
                 {
@@ -756,7 +756,7 @@ public class TairaYellowJewel : MonoBehaviour
     private void OnTriggerStay2D(Collider2D collision)
     {
         IDamageable hit = collision.GetComponent<IDamageable>();
-        if (hit != null && collision.gameObject.layer == 10)
+        if (hit != null && collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer)
         {
             if (!collision.CompareTag("PlayerTag") || !alreadyHit)
             {
@@ -803,7 +803,7 @@ public class TairaYellowMandalaBomb : MonoBehaviour
     private void OnTriggerStay2D(Collider2D collision)
     {
         IDamageable hit = collision.GetComponent<IDamageable>();
-        if (hit != null && collision.gameObject.layer == 10)
+        if (hit != null && collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer)
         {
             if (!collision.CompareTag("PlayerTag") || !alreadyHit)
             {

@@ -88,7 +88,7 @@ public class TairaGreenProjectile : MonoBehaviour
     {
         IDamageable iHited = collision.GetComponent<IDamageable>();
         // Only objects on layer 10 that implement IDamageable are hit.
-        if (collision.gameObject.layer == 10 && iHited != null)
+        if (collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer && iHited != null)
         {
             // A player is hit at most once per activation. Other damageables can be hit on every
             // stay frame.

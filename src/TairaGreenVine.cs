@@ -48,7 +48,7 @@ public class TairaGreenVine : MonoBehaviour
     private void OnTriggerStay2D(Collider2D collision)
     {
         IDamageable idamageable = collision.GetComponent<IDamageable>();
-        if (idamageable != null && collision.gameObject.layer == 10)
+        if (idamageable != null && collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer)
         {
             // Non-player damageables on layer 10 are hit every physics step they overlap; only the
             // player is limited to one hit per activation.

@@ -14,7 +14,7 @@ public class TairaGreenWarriorHitbox : MonoBehaviour
     private void OnTriggerStay2D(Collider2D collision)
     {
         IDamageable idamageable = collision.GetComponent<IDamageable>();
-        if (idamageable != null && collision.gameObject.layer == 10)
+        if (idamageable != null && collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer)
         {
             // Only the player is limited to one hit per enable; other damageables on layer 10 are
             // hit on every overlapping step.

@@ -2470,7 +2470,7 @@ public class TairaHandScript : MonoBehaviour, IDamageable
         if (hitboxIsActive)
         {
             // The hitbox only considers colliders on layers 10, 20 and 8.
-            if (collision.gameObject.layer == 10 || collision.gameObject.layer == 20 || collision.gameObject.layer == (int)GameMaster.Layers.GroundLayer)
+            if (collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer || collision.gameObject.layer == 20 || collision.gameObject.layer == (int)GameMaster.Layers.GroundLayer)
             {
                 IDamageable _damageable = collision.GetComponent<IDamageable>();
 

@@ -60,7 +60,7 @@ public class TairaJadeComet : MonoBehaviour
 
         // Non-player damageables on layer 10 can be hit every physics step; only the player is
         // limited to one successful hit per activation.
-        if (collision.gameObject.layer == 10 && _hittableObject != null && (!collision.CompareTag("PlayerTag") || !alreadyHit))
+        if (collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer && _hittableObject != null && (!collision.CompareTag("PlayerTag") || !alreadyHit))
         {
             GameMaster.EnemyDownwardsHitOnPlayer = true;
 

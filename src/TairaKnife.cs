@@ -190,7 +190,7 @@ public class TairaKnife : MonoBehaviour
         {
             IDamageable _hittableObject = collision.GetComponent<IDamageable>();
 
-            if (_hittableObject != null && collision.gameObject.layer == 10 && (!collision.CompareTag("PlayerTag") || newAttack))
+            if (_hittableObject != null && collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer && (!collision.CompareTag("PlayerTag") || newAttack))
             {
                 GameMaster.EnemyDownwardsHitOnPlayer = true;
 

@@ -41,7 +41,7 @@ public class TairaOrangeMeteor : MonoBehaviour
         IDamageable damageTarget = collision.GetComponent<IDamageable>();
         // Only layer 10 damage targets are hit. The player is hit once per activation, while
         // others can be hit on every stay tick.
-        if (damageTarget != null && collision.gameObject.layer == 10)
+        if (damageTarget != null && collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer)
         {
             if (!collision.CompareTag("PlayerTag") || !alreadyHit)
             {

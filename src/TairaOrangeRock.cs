@@ -61,7 +61,7 @@ public class TairaOrangeRock : MonoBehaviour
         IDamageable damageTarget = collision.GetComponent<IDamageable>();
         if (damageTarget != null)
         {
-            if (collision.gameObject.layer == 10 && (!collision.CompareTag("PlayerTag") || !alreadyHitPlayer))
+            if (collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer && (!collision.CompareTag("PlayerTag") || !alreadyHitPlayer))
             {
                 // Knockback pushes away from the rock; a target at the same x is pushed to -1.
                 damageTarget.TakeHit(1f, transform.position.x > collision.transform.position.x ? -1 : 1, HitEffectsScript.HitEffect.None);

@@ -118,7 +118,7 @@ public class TairaPinkBullet : MonoBehaviour
     {
         IDamageable _hittableObject = collision.GetComponent<IDamageable>();
 
-        if (collision.gameObject.layer == 10 && _hittableObject != null && (!collision.CompareTag("PlayerTag") || !alreadyHit))
+        if (collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer && _hittableObject != null && (!collision.CompareTag("PlayerTag") || !alreadyHit))
         {
             int dirToHit;
 

@@ -91,7 +91,7 @@ public class TairaPurpleBarrel : MonoBehaviour, IDamageable
         if (!isBroken)
         {
             IDamageable damageTarget = collision.GetComponent<IDamageable>();
-            if (collision.gameObject.layer == 10 && damageTarget != null)
+            if (collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer && damageTarget != null)
             {
                 if (!collision.CompareTag("PlayerTag") || !alreadyHit)
                 {

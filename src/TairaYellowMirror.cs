@@ -199,7 +199,7 @@ public class TairaYellowMirror : MonoBehaviour
         IDamageable damageable = collision.GetComponent<IDamageable>();
 
         // Layer 10 is the only layer this laser damages.
-        if (damageable != null && collision.gameObject.layer == 10)
+        if (damageable != null && collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer)
         {
             if (!collision.CompareTag("PlayerTag") || !laserAlreadyHitPlayer)
             {

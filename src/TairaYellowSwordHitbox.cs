@@ -25,7 +25,7 @@ public class TairaYellowSwordHitbox : MonoBehaviour
     {
         IDamageable damageable = collision.GetComponent<IDamageable>();
 
-        if (damageable != null && collision.gameObject.layer == 10)
+        if (damageable != null && collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer)
         {
             if (!collision.CompareTag("PlayerTag") || !AlreadyHit)
             {

@@ -20,7 +20,7 @@ public class VengefulSpiritHitbox : MonoBehaviour
     {
         IDamageable victim = collision.GetComponent<IDamageable>();
 
-        if (victim != null && collision.gameObject.layer == 10 && (!collision.gameObject.CompareTag("PlayerTag") || newAttack))
+        if (victim != null && collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer && (!collision.gameObject.CompareTag("PlayerTag") || newAttack))
         {
             if (collision.gameObject.CompareTag("PlayerTag"))
             {

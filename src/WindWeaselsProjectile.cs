@@ -87,7 +87,7 @@ public class WindWeaselsProjectile : MonoBehaviour
             IDamageable entity = collision.GetComponent<IDamageable>();
             // Layer 10 with a damageable component. The player can be hit only once per flight,
             // while other targets may be hit again.
-            if (collision.gameObject.layer == 10 && entity != null && (!collision.CompareTag("PlayerTag") || alreadyHit == false))
+            if (collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer && entity != null && (!collision.CompareTag("PlayerTag") || alreadyHit == false))
             {
                 //Downwards hit
                 if (collision.CompareTag("PlayerTag"))

@@ -202,7 +202,7 @@ public class YellowBasicHomingProjectileScript : MonoBehaviour
         if (!isExploding)
         {
             var damageableObj = collision.GetComponent<IDamageable>();        
-            if (damageableObj != null && collision.gameObject.layer == 10)
+            if (damageableObj != null && collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer)
             {
                 if (collision.CompareTag("PlayerTag"))
                 {

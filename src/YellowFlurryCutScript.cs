@@ -42,7 +42,7 @@ public class YellowFlurryCutScript : MonoBehaviour
     private void OnTriggerStay2D(Collider2D collision)
     {
         var damageableObj = collision.GetComponent<IDamageable>();
-        if (damageableObj != null && collision.gameObject.layer == 10)
+        if (damageableObj != null && collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer)
         {
             // Non-player targets can be hit on every stay frame; the player only until one cut has
             // landed.

@@ -51,7 +51,7 @@ public class YellowJewelHitboxScript : MonoBehaviour, IDamageable
 
             if (temp1 != null)
             {
-                if (collision.gameObject.layer == 10)
+                if (collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer)
                 {
                     // Non-player damageables on layer 10 are hit every physics step. The player is
                     // hit only after the shared delay.

@@ -174,7 +174,7 @@ public class YellowLaserScript : MonoBehaviour
     private void OnTriggerStay2D(Collider2D collision)
     {
         IDamageable hit = collision.GetComponent<IDamageable>();
-        if (hit != null && collision.gameObject.layer == 10)
+        if (hit != null && collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer)
         {
             if (!(collision.CompareTag("PlayerTag") && laserAlreadyHitPlayer))
             {

@@ -16,7 +16,7 @@ public class YellowSwordHitboxScript : MonoBehaviour
         IDamageable damageable = collision.GetComponent<IDamageable>();
         // Layer 10 is compared as a raw number; other damageables on that layer are hit on every
         // stay.
-        if (damageable != null && collision.gameObject.layer == 10)
+        if (damageable != null && collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer)
         {
             // Only hit the player once per attack
             if (collision.CompareTag("PlayerTag") && !bossYellow.yellowSword.NewAttackWithHitbox)
