@@ -153,7 +153,7 @@ public class BossBlueAnimatedStatue : MonoBehaviour {
     /// </summary>
     public void StatueDrop() {
         spriteRenderer.sortingLayerName = "Enemy And Platforms";
-        gameObject.layer = 20;
+        gameObject.layer = (int)GameMaster.Layers.MinibossLayer;
         spriteRenderer.color = Color.white;
         anim.SetTrigger("trigger");
 

@@ -32,7 +32,7 @@ public class BossBrownMonolithHurtboxScript : MonoBehaviour, IDamageable
                 return;
             }
 
-            if (attackerCollider.gameObject.layer == 20)
+            if (attackerCollider.gameObject.layer == (int)GameMaster.Layers.MinibossLayer)
             {
                 monolithScript.SetBreakTrigger();
                 monolithScript.isBroken = true;

@@ -59,7 +59,7 @@ public class BossBrownRageBlast : MonoBehaviour
                     }
                 }
             }
-            else if (collision.gameObject.layer == (int)GameMaster.Layers.GroundLayer || collision.gameObject.layer == 20)
+            else if (collision.gameObject.layer == (int)GameMaster.Layers.GroundLayer || collision.gameObject.layer == (int)GameMaster.Layers.MinibossLayer)
             {
                 // Layers 8 and 20 take the pillar damage value with no direction or effect.
                 damageable.TakeHit(bossBrown.bossBrownData.superSlamPillarDamage, 0, HitEffectsScript.HitEffect.None, hitbox);

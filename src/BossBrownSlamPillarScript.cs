@@ -90,7 +90,7 @@ public class BossBrownSlamPillarScript : MonoBehaviour
                     }
                 }
             }
-            else if (collision.gameObject.layer == (int)GameMaster.Layers.GroundLayer || collision.gameObject.layer == 20)
+            else if (collision.gameObject.layer == (int)GameMaster.Layers.GroundLayer || collision.gameObject.layer == (int)GameMaster.Layers.MinibossLayer)
             {
                 damageable.TakeHit(bossBrown.bossBrownData.superSlamPillarDamage, 0, HitEffectsScript.HitEffect.None, hitbox);
             }

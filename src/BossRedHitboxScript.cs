@@ -90,7 +90,7 @@ public class BossRedHitboxScript : MonoBehaviour
             } 
         } 
 
-        else if (iDamageableComponent != null && collision.gameObject.layer == 20) //La capa execute
+        else if (iDamageableComponent != null && collision.gameObject.layer == (int)GameMaster.Layers.MinibossLayer) //La capa execute
         {
             if (bossRed.BossRedSM.CurrentState != bossRed.BossRedAttack7)
             {

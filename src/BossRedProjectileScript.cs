@@ -154,7 +154,7 @@ public class BossRedProjectileScript : MonoBehaviour
                 }
             }
             // If is player hurtbox or player hitbox in parry
-            else if (collision.gameObject.layer == 20)
+            else if (collision.gameObject.layer == (int)GameMaster.Layers.MinibossLayer)
             {
                 damageableObject.TakeHit(0, 0, HitEffectsScript.HitEffect.None, hitbox);
             }

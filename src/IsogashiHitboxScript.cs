@@ -53,7 +53,7 @@ public class IsogashiHitboxScript : MonoBehaviour, IDamageable
                     }
                 }
             }
-            if (collision.gameObject.layer == 20)
+            if (collision.gameObject.layer == (int)GameMaster.Layers.MinibossLayer)
             {
                 // target is not null-checked on this layer, so every collider on layer 20 needs an
                 // IDamageable.

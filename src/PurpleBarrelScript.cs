@@ -167,7 +167,7 @@ public class PurpleBarrelScript : MonoBehaviour, IDamageable
             BarrelHitGround();
             BossPurple.mainBossPurple.ActivateObjectFromPool(BossPurple.mainBossPurple.bossPurpleData.groundHitEffect, hitPoint, Quaternion.Euler(0, 0, rotationZValue));
         }
-        else if (!isBroken && collision.gameObject.layer == 20 && collision.CompareTag("PurpleDecoyTag"))
+        else if (!isBroken && collision.gameObject.layer == (int)GameMaster.Layers.MinibossLayer && collision.CompareTag("PurpleDecoyTag"))
         {
             BreakBarrel();
         }

@@ -509,7 +509,7 @@ public class TairaPurpleSummon : MonoBehaviour, IDamageable
     public void TakeHit(float amount, int direction, HitEffectsScript.HitEffect hitEffect, Collider2D attackerCollider)
     {
         // Hits with no attacker collider, or from an attacker on layer 20, are ignored.
-        if (!destroyed && attackerCollider != null && attackerCollider.gameObject.layer != 20)
+        if (!destroyed && attackerCollider != null && attackerCollider.gameObject.layer != (int)GameMaster.Layers.MinibossLayer)
         {
             hitEffects.InstantiateAppropriateHitEffectsAndSounds(hitEffect, hitbox, attackerCollider, HitEffectsScript.TargetType.NoEffectTarget);
             HasTakenHit = true;

@@ -249,7 +249,7 @@ public class TairaGreenWarrior : MonoBehaviour, IDamageable
     public void TakeHit(float amount, int direction, HitEffectsScript.HitEffect hitEffect, Collider2D attackerCollider)
     {
         //so that if the player is attacking the boss it doesn't get hurt or filps
-        if (attackerCollider.gameObject.layer == 20)
+        if (attackerCollider.gameObject.layer == (int)GameMaster.Layers.MinibossLayer)
         {
             // Hits on layer 20 are ignored unless they come from the boss; a boss hit always deals
             // a third of max health, so three boss hits are enough to trigger the explosion.
@@ -280,7 +280,7 @@ public class TairaGreenWarrior : MonoBehaviour, IDamageable
         }
 
         //if currently prepping/attacking, can't flip or hurt
-        if (isAttacking == false || attackerCollider.gameObject.layer == 20)
+        if (isAttacking == false || attackerCollider.gameObject.layer == (int)GameMaster.Layers.MinibossLayer)
         {
             //hit logic
             if (direction == facingDirection)

@@ -2179,7 +2179,7 @@ public class TairaHandScript : MonoBehaviour, IDamageable
         // layers the hand itself damages.
         if (!redPhantomBlink)
         {
-            if (CanTakeHit && attackerCollider != null && attackerCollider.gameObject.layer != 20)
+            if (CanTakeHit && attackerCollider != null && attackerCollider.gameObject.layer != (int)GameMaster.Layers.MinibossLayer)
             {
                 hitEffects.InstantiateAppropriateHitEffectsAndSounds(hitEffect, thisCollider, attackerCollider, HitEffectsScript.TargetType.NoEffectTarget);
 
@@ -2470,7 +2470,7 @@ public class TairaHandScript : MonoBehaviour, IDamageable
         if (hitboxIsActive)
         {
             // The hitbox only considers colliders on layers 10, 20 and 8.
-            if (collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer || collision.gameObject.layer == 20 || collision.gameObject.layer == (int)GameMaster.Layers.GroundLayer)
+            if (collision.gameObject.layer == (int)GameMaster.Layers.CharacterLayer || collision.gameObject.layer == (int)GameMaster.Layers.MinibossLayer || collision.gameObject.layer == (int)GameMaster.Layers.GroundLayer)
             {
                 IDamageable _damageable = collision.GetComponent<IDamageable>();
 

@@ -153,7 +153,7 @@ public class TairaPurpleBarrel : MonoBehaviour, IDamageable
 
             // Charged1 to Charged3 only break the barrel when the attacker is on layer 20. Any
             // other effect breaks it at once. This relies on the enum order.
-            if (hitEffect < HitEffectsScript.HitEffect.Charged1 || hitEffect > HitEffectsScript.HitEffect.Charged3 || attackerCollider.gameObject.layer == 20)
+            if (hitEffect < HitEffectsScript.HitEffect.Charged1 || hitEffect > HitEffectsScript.HitEffect.Charged3 || attackerCollider.gameObject.layer == (int)GameMaster.Layers.MinibossLayer)
             {
                 BreakBarrel();
             }

@@ -376,13 +376,13 @@ public class YellowJewelChildScript : MonoBehaviour
     private void OnTriggerStay2D(Collider2D collision)
     {
         // Only layer 8 colliders and other jewels on layer 20 bounce the jewel.
-        if (collision.gameObject.layer == (int)GameMaster.Layers.GroundLayer || (collision.gameObject.layer == 20 && collision.gameObject.CompareTag("YellowJewelTag")))
+        if (collision.gameObject.layer == (int)GameMaster.Layers.GroundLayer || (collision.gameObject.layer == (int)GameMaster.Layers.MinibossLayer && collision.gameObject.CompareTag("YellowJewelTag")))
         {
             if (bossYellow.yellowJewels.ricochetIsActive && groundCollider.enabled && transform.parent == null)
             {
                 // Against another jewel, the new direction points straight away from that jewel's
                 // centre.
-                if (collision.gameObject.layer == 20) currentJewelDirectionAngle = Mathf.Atan2(transform.position.y - collision.transform.position.y, transform.position.x - collision.transform.position.x);
+                if (collision.gameObject.layer == (int)GameMaster.Layers.MinibossLayer) currentJewelDirectionAngle = Mathf.Atan2(transform.position.y - collision.transform.position.y, transform.position.x - collision.transform.position.x);
                 else if(CheckIfBounceAngleIsValid(collision))
                 {
                     Vector2 closestPoint = collision.ClosestPoint(transform.position);
