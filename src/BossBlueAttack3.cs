@@ -35,6 +35,8 @@ public class BossBlueAttack3 : BossBlueState {
             Vector2 positionToSpawn = new(
                     bossBlue.aux.position.x + (bossBlueData.tornadoWaveParticlesOffsets.x * bossBlue.FacingDirection),
                     bossBlue.aux.position.y + bossBlueData.tornadoWaveParticlesOffsets.y);
+            bossBlue.ActivateObjectFromPool(bossBlueData.tornadoWaveParticles, positionToSpawn, Quaternion.Euler(0f,
+                bossBlue.transform.eulerAngles.y, 0f));
             // Floor particles drift opposite the facing direction so they seem drawn toward the
             // boss.
             bossBlue.blueFloorParticlesScript.SetFloorParticlesSpeedX(bossBlueData.spearTornadoFloorParticlesSpeedX * bossBlue.FacingDirection * -1f);

@@ -74,6 +74,11 @@ public class FightsBTests
         var mark = BossBlueMarkScript.instance;
         Assert.True(GameScene.RunUntil(() => !mark.gameObject.activeSelf, 60));
         Assert.False(NpcScene.Get<GameObject>(mark, "darkBg").activeSelf);
+
+        // The tornado pull, a combo finisher from level 5, brings its wave particles out of the pool
+        // when the pull starts.
+        seen = FightsAScene.Watch(() => blue.BossBlueSM.CurrentState, s => System.Array.Exists(Object.FindObjectsOfType<Transform>(), t => t.name.StartsWith("tornadoWaveParticles")), 60 * 60);
+        Assert.Equal("BossBlueAttack3", seen[^1]);
         Assert.DoesNotContain("Exception", GameScene.Log);
     }
 
