@@ -108,10 +108,9 @@ public class PlayerLedgeGrabState : PlayerSkillState
                 {
                     player.DropDownOnPlatform();
                     player.InputHandler.SetJumpInputToFalse();
-                    player.StateMachine.ChangeState(player.InAirState);
-                    // Set after ChangeState, which has already run Exit; the flag is reset on the
-                    // next Enter.
+                    // Set before ChangeState runs Exit; the flag is reset on the next Enter.
                     cancelledGrab = true;
+                    player.StateMachine.ChangeState(player.InAirState);
                 }
                 else if (hasMoved)
                 {

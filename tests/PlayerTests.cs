@@ -113,10 +113,27 @@ public class PlayerTests
         Assert.Contains(player.DodgeRollState, seen);
         Assert.True(player.transform.position.x > x + 1f, "dodge from " + x + " to " + player.transform.position.x);
 
-        // Runs to the ledge, jumps and grabs it, and climbs on top.
+        // Runs to the ledge, jumps and grabs it; dropping down (S and jump) once the climb has
+        // started lets go of the ledge instead of putting the player on top.
         Keyboard.current[Key.D].Press();
         Engine.Run(60);
         Assert.Equal(17.7f, player.transform.position.x, 2);
+        GameScene.Press(Key.Space);
+        Keyboard.current[Key.Space].Release();
+        Keyboard.current[Key.D].Release();
+        Assert.True(GameScene.RunUntil(() => player.StateMachine.CurrentState == player.LedgeGrabState, 60));
+        Engine.Run(22);
+        Keyboard.current[Key.S].Press();
+        GameScene.Press(Key.Space);
+        Keyboard.current[Key.Space].Release();
+        Keyboard.current[Key.S].Release();
+        Assert.Equal(player.InAirState, player.StateMachine.CurrentState);
+        Assert.True(player.transform.position.y < 3f, "at " + player.transform.position);
+        Assert.True(GameScene.RunUntil(() => player.IsGrounded, 120));
+
+        // Grabs it again and climbs on top.
+        Keyboard.current[Key.D].Press();
+        Engine.Run(10);
         GameScene.Press(Key.Space);
         Keyboard.current[Key.Space].Release();
         Keyboard.current[Key.D].Release();
