@@ -129,8 +129,8 @@ public class PurpleBarrelScript : MonoBehaviour, IDamageable
     {
         if (!isBroken)
         {
-            barrelCanDealDamage = false;
             BarrelHitGround();
+            barrelCanDealDamage = false;
             anim.SetTrigger("break");
             isBroken = true;
             // Freezes the barrel in place while the break animation plays.

@@ -346,6 +346,15 @@ public class FightsATests
         Assert.Equal(((int)DataSingleton.SavePointLocation.Purple).ToString(), Current["savePointIndex"]);
         Assert.Equal(100f + 100f * 0.2f * 6, BossBarScript.BossMaxHealth, 3);
 
+        // A barrel that breaks (here under the player's strike) deals no more damage: the player
+        // inside it while it breaks apart is not hurt.
+        var barrel = purple.ActivateObjectFromPool(purple.bossPurpleData.purpleBarrelObj, player.transform.position + new Vector3(3f, 0f), Quaternion.Euler(0f, 0f, 0f)).GetComponent<PurpleBarrelScript>();
+        barrel.TakeHit(1f, 1, HitEffectsScript.HitEffect.Basic_Attack, PlayerHitbox());
+        barrel.transform.position = player.transform.position;
+        Engine.Run(10);
+        Assert.Equal(maxHp, player.PlayerHealth.PlayerCurrentHealth);
+        barrel.ReturnToPool();
+
         object State() => purple.BossPurpleSM.CurrentState;
         var seen = Watch(State, s => s.Last() == "BossPurpleHubState", 600);
         Assert.Equal(new[] { "BossPurpleIntroState", "BossPurpleHubState" }, seen);
