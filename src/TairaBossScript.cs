@@ -440,7 +440,7 @@ public class TairaBossScript : MonoBehaviour
                     handArray[attackingHandIndex].StartBlueCut();
                 }
                 //Yellow
-                else if (AbsorbedKami == DataSingleton.Kami.YELLOW && Time.time >= YellowRelicsCooldownStartTime + tairaData.yellowRelicAttackCooldown && rdn < 8 && (yellowRelicAttacksList[yellowRelicAttackCurrentIndex] != YellowRelicAttackType.jewels || (GameMaster.CurrentTargetForEnemiesList[0].position.x > 0 && attackingHandIndex == 1) || (GameMaster.CurrentTargetForEnemiesList[0].position.x <= 0 && attackingHandIndex == 0)))
+                else if (AbsorbedKami == DataSingleton.Kami.YELLOW && Time.time >= YellowRelicsCooldownStartTime + tairaData.yellowRelicAttackCooldown && rdn < 8 && (yellowRelicAttacksList[(yellowRelicAttackCurrentIndex + 1) % yellowRelicAttacksList.Count] != YellowRelicAttackType.jewels || (GameMaster.CurrentTargetForEnemiesList[0].position.x > 0 && attackingHandIndex == 1) || (GameMaster.CurrentTargetForEnemiesList[0].position.x <= 0 && attackingHandIndex == 0)))
                 {
                     YellowRelicsCooldownStartTime = Time.time;
                     yellowRelicAttackCurrentIndex++;

@@ -188,6 +188,28 @@ public class EndingsTests
         }
     }
 
+    // Under YELLOW the relics come in a set order; the jewels, when they come next, are cast by
+    // the hand on the player's side of the arena, whichever hand's turn it is.
+    [Fact]
+    public void TairaCastsTheJewelsFromThePlayersSide()
+    {
+        GameScene.Reset();
+        var boss = EnterTaira(0, false, out _, DataSingleton.Kami.YELLOW);
+        GameMaster.playerStaticRef.SetCanTakeHitTo(false);
+        PowerUp(boss, DataSingleton.Kami.YELLOW);
+        var relics = NpcScene.Get<System.Collections.IList>(boss, "yellowRelicAttacksList");
+        for (int i = 0; i < relics.Count; i++) if (relics[i].ToString() == "jewels") (relics[i], relics[1]) = (relics[1], relics[i]);
+        for (int cast = 0; cast < 4; cast++)
+        {
+            Scenes.Set(boss, "yellowRelicAttackCurrentIndex", 0);
+            TairaHandScript hand = null;
+            Assert.True(GameScene.RunUntil(() => (hand = System.Array.Find(boss.handArray, h => h.currentState == TairaHandScript.TairaHandState.yellow_jewels)) != null, 1800), Log);
+            Assert.Equal(GameMaster.CurrentTargetForEnemiesList[0].position.x > 0 ? 1 : 0, System.Array.IndexOf(boss.handArray, hand));
+            Assert.True(GameScene.RunUntil(() => !hand.isAttacking, 1200), Log);
+        }
+        Assert.False(Log.Contains("Exception"), Log);
+    }
+
     /// <summary>What "Hub" and "Kami - Cyan" hold here: a gameplay scene with the pause menu,
     /// the death screens and, in the hub, the deaths rock.</summary>
     static void BuildPauseScenes()
