@@ -73,6 +73,7 @@ public class BossRedSpiralProjectile : MonoBehaviour
                 {
                     GameMaster.EnemyDownwardsHitOnPlayer = true;
                 }
+                collisionDamageable.TakeHit(bossRed.BossCurrentDamage, bossRed.FacingDirection, HitEffectsScript.HitEffect.None, hitbox);
                 // alreadyHit is only set after the player reports HasTakenHit, so contact during
                 // invulnerability does not consume the hit.
                 if (collision.CompareTag("PlayerTag") && collisionDamageable.HasTakenHit)
